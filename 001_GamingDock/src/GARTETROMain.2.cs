@@ -9,10 +9,9 @@ using System.Windows.Forms;
 using MilaZa.Controls;
 using MilaZa.Core;
 using MilaZa.Models;
-using MilaZa.Models.AppDto;
-using MilaZa.Models.DisplayConfigDto;
+using static MilaZa.Models.AppDto;
+using static MilaZa.Models.DisplayConfigDto;
 using MilaZa.UserControls;
-using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using System.Configuration;
 

@@ -5,7 +5,6 @@ using MilaZa.Services;
 using MilaZa.UserControls;
 using JallaRo;
 using Microsoft.Win32;
-using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using System.Configuration;
 using System.Data;

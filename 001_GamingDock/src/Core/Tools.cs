@@ -13,7 +13,7 @@ using MilaZa.Models;
 using Newtonsoft.Json;
 using static MilaZa.Core.Tools;
 using static MilaZa.Core.Tools.UnifiedMappingHelper;
-using static MilaZa.PublicEnum;
+using static MilaZa.Core.PublicEnum;
 
 namespace MilaZa.Core
 {

@@ -1,10 +1,7 @@
-using MilaZa.Common;
 using MilaZa.Controls;
 using MilaZa.Core;
 using MilaZa.Models;
 using MilaZa.Properties;
-using MilaZa.View;
-using log4net.Core;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;

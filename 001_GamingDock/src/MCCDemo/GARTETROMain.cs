@@ -8,7 +8,6 @@ using System.Threading;
 using MilaZa.Core;
 using System.Text.Json;
 using MilaZa.Controls;
-using MilaZa.Core.Entity;
 using Microsoft.Win32;
 using MilaZa.Models;
 using Newtonsoft.Json;
@@ -16,9 +15,7 @@ using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using System.Net.Http;
 using System.Security.Cryptography;
 using static MilaZa.GARTETROMain;
-using static MilaZa.Models.Config;
 using System.Runtime.CompilerServices;
-using static MilaZa.Core.RegistryHelper;
 
 namespace MilaZa
 {

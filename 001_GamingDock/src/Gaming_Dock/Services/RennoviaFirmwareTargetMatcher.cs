@@ -82,7 +82,7 @@ internal static class RennoviaFirmwareTargetMatcher
             buffer[length++] = char.ToUpperInvariant(ch);
         }
 
-        return new string(buffer[..length]);
+        return buffer.Slice(0, length).ToString();
     }
 
     private static string ResolveDeviceName(IReadOnlyList<string> devices, int index, string fallback)

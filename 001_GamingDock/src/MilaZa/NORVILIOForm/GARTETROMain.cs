@@ -5,14 +5,10 @@ using System.Windows.Forms;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using MilaZa.Forms;
 using MilaZa.Core;
 using MilaZa.Models;
 using Newtonsoft.Json;
-using MilaZa.Models.Tools;
 using MilaZa.Controls;
-using MilaZa.Model;
-using MilaZa.Forms.jingjinsezhiform;
 
 namespace MilaZa
 {
@@ -916,7 +912,7 @@ namespace MilaZa
                     EndPageSwitch();
                 }
 
-                await LoadSceneModeAsync(forceRefresh: false);
+                await LoadSceneModeAsync(showLoading: false);
                 await PromptExtendModeForPageIfNeededAsync("情景模式", nameof(ShowDisplayEntryAsync));
             }
             finally

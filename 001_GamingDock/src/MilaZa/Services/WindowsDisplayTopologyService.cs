@@ -223,7 +223,7 @@ internal static class WindowsDisplayTopologyService
 				paths,
 				ref modeInfoCount,
 				modes,
-				nint.Zero);
+				IntPtr.Zero);
 			if (result != ERROR_SUCCESS)
 			{
 				LogHelper.Warn($"[DisplayTopology] QueryDisplayConfig失败, result={result}");
@@ -268,7 +268,7 @@ internal static class WindowsDisplayTopologyService
 		{
 			var flags = SDC_APPLY | SDC_TOPOLOGY_EXTEND;
 			LogHelper.Info($"[DisplayTopology] 开始切换扩展模式, flags=0x{flags:X8}");
-			var result = SetDisplayConfig(0, nint.Zero, 0, nint.Zero, flags);
+			var result = SetDisplayConfig(0, IntPtr.Zero, 0, IntPtr.Zero, flags);
 			if (result != ERROR_SUCCESS)
 			{
 				LogHelper.Warn($"[DisplayTopology] 切换扩展模式失败, result={result}, flags=0x{flags:X8}");

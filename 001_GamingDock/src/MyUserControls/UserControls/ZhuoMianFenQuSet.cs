@@ -1,5 +1,6 @@
 using MilaZa.Controls;
 using MilaZa.Core;
+using MilaZa.Views.DeskAssistCs;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

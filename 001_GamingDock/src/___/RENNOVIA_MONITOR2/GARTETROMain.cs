@@ -1,10 +1,7 @@
 using MilaZa.Controls;
 using MilaZa.Core;
-using MilaZa.Core.Gp;
-using MilaZa.Core.Tools;
-using MilaZa.Core.Tools.Svg;
+using static MilaZa.Core.Tools;
 using MilaZa.Models;
-using Microsoft.Web.WebView2.Core;
 using Microsoft.Win32;
 using JallaRo;
 using System;
@@ -377,14 +374,14 @@ namespace MilaZa
             LogHelper.Info("护目镜是否禁用亮度：" + isLightnessDisabled);
             if (allDisabled)
             {
-                AddBusinessDisabled(new[] { pictureBox4, label9, gradientSlider1 });
+                AddBusinessDisabled(new Control[] { pictureBox4, label9, gradientSlider1 });
                 Tools.SetControlToDisabledStyle(pictureBox4);
                 Tools.SetControlToDisabledStyle(label9);
                 Tools.SetControlToDisabledStyle(gradientSlider1);
             }
             else
             {
-                RemoveBusinessDisabled(new[] { pictureBox4, label9, gradientSlider1 });
+                RemoveBusinessDisabled(new Control[] { pictureBox4, label9, gradientSlider1 });
                 huifu(gradientSlider1);
                 Tools.SetControlToEnabledStyle(gradientSlider1);
             }

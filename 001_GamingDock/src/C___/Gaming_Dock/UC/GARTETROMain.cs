@@ -319,7 +319,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		{
 			GartetroSdk.GetVcpValue(monitorId, 26);
 		}
-		Invoke(delegate
+		Invoke((Action)delegate
 		{
 			gradientSlider1.Value = brightness;
 			label8.Text = brightness.ToString();
@@ -561,7 +561,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 			{
 				return;
 			}
-			Invoke(delegate
+			Invoke((Action)delegate
 			{
 				gradientSlider1.Value = values.Brightness;
 				label8.Text = values.Brightness.ToString();

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using MilaZa.Controls;
 using MilaZa.Core;
-using MilaZa.Core.Tools;
+using static MilaZa.Core.Tools;
 using MilaZa.Models;
 
 namespace MilaZa.UserControls

@@ -16,7 +16,7 @@ namespace MilaZa.UserControls
             SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             BackColor = Color.Transparent;
 
-            InitSingleComboBox(reComboBox1, MonitorAbility);
+            InitSingleComboBox(reComboBox1, AppState.MonitorAbility);
             reComboBox9.SuppressDropdownOnClick = true;
             reComboBox9.Click += reComboBox9_Click;
 

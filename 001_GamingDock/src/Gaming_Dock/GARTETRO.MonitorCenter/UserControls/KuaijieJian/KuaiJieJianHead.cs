@@ -1,7 +1,6 @@
 using MilaZa.Core;
 using MilaZa;
 using MilaZa.Models;
-using MilaZa.Controllers;
 using MilaZa.Controls;
 using System.Windows.Forms;
 

@@ -1,7 +1,5 @@
-using MilaZa.Controllers;
 using MilaZa.Controls;
 using MilaZa.Core;
-using MilaZa.COMService;
 using MilaZa.Models;
 using System;
 using System.Drawing;

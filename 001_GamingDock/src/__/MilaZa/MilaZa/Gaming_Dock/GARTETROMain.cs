@@ -9,14 +9,7 @@ using System.Windows.Forms;
 using System.Web;
 using MilaZa.Controls;
 using MilaZa.Core;
-using MilaZa.Core.Update;
-using MilaZa.Displays;
-using MilaZa.Keyboard;
 using MilaZa.Models;
-using MilaZa.Mouse;
-using MilaZa.Performance;
-using MilaZa.Protocol;
-using MilaZa.Providers.Mouses;
 using MilaZa.Properties;
 using MilaZa.Services;
 namespace MilaZa

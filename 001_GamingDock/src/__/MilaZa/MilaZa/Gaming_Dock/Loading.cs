@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using MilaZa.Core;
+using Timer = System.Windows.Forms.Timer;
 
 namespace MilaZa
 {

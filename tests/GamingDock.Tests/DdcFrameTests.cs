@@ -1,0 +1,37 @@
+using RENNOVIA;
+using Xunit;
+
+namespace GamingDock.Tests
+{
+    // DDC/CI 帧：6E 51 80|n payload xor（RENNOVIADebugCmd.DDC_Write）
+    public class DdcFrameTests
+    {
+        private sealed class RecordingI2C : ISimI2CCtrl
+        {
+            public byte[] Written;
+            public Levels SDA { get; set; }
+            public Levels SCL { get; set; }
+            public bool I2C_Start() => true;
+            public void I2C_Stop() { }
+            public byte I2C_RecvByte(bool IsAck) => 0;
+            public bool I2C_SendByte(byte data) => true;
+            public bool WriteData(byte slvAddr, byte[] arr) => true;
+            public byte ReadData(byte slvAddr, byte[] arr) => 0;
+            public bool WriteData(byte[] data) { Written = data; return true; }
+            public bool ReadData(byte[] data, byte[] wrCmds = null) => false;
+            public bool Init() => true;
+        }
+
+        [Fact]
+        public void DDC_Write_frames_payload_with_length_and_xor_checksum()
+        {
+            var i2c = new RecordingI2C();
+            RENNOVIADebugCmd.InitI2CCtrl(i2c);
+
+            Assert.True(RENNOVIADebugCmd.DDC_Write(new byte[] { 0xCC, 0x90, 0x01 }));
+
+            byte xor = 0x6E ^ 0x51 ^ 0x83 ^ 0xCC ^ 0x90 ^ 0x01;
+            Assert.Equal(new byte[] { 0x6E, 0x51, 0x83, 0xCC, 0x90, 0x01, xor }, i2c.Written);
+        }
+    }
+}
