@@ -4,6 +4,7 @@ using Xunit;
 namespace GamingDock.Tests
 {
     // DDC/CI 帧：6E 51 80|n payload xor（RENNOVIADebugCmd.DDC_Write）
+    [Collection("JallaRo")]
     public class DdcFrameTests
     {
         private sealed class RecordingI2C : ISimI2CCtrl
