@@ -86,13 +86,14 @@ namespace MilaZa
                 ClientSize.Width / 2,
                 ClientSize.Height / 2 - ScaleValue(10),
                 loadingAngle,
-                DeviceDpi / 96f
+                e.Graphics.GetDPIScaleFactor() // Mono 的 WinForms 没有 DeviceDpi
             );
         }
 
         private int ScaleValue(int value)
         {
-            return (int)Math.Round(value * DeviceDpi / 96f);
+            using var g = CreateGraphics();
+            return (int)Math.Round(value * g.GetDPIScaleFactor());
         }
 
         protected override void Dispose(bool disposing)
