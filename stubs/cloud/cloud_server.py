@@ -80,6 +80,8 @@ def send_sms(req):
 
 
 class Handler(BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"  # 保持连接：HttpClient 会复用连接
+
     def reply(self, status, body, ctype="application/json; charset=utf-8"):
         if isinstance(body, dict):
             body = json.dumps(body, ensure_ascii=False).encode("utf-8")
