@@ -2,13 +2,12 @@ using MilaZa.Services;
 using Newtonsoft.Json;
 using System.Configuration;
 using System.Runtime.InteropServices;
-using static MilaZa.Services.ProcessModelHelper;
 
 namespace MilaZa.Core
 {
-    public static class HkcSdk
+    public static class GartetroSdk
     {
-        private const string DllName = "hkc_sdk.dll";
+        private const string DllName = "gartetro_sdk.dll";
         private const CallingConvention SdkStringCallingConvention = CallingConvention.Cdecl;
         private const CallingConvention SdkCallbackCallingConvention = CallingConvention.StdCall;
 
@@ -87,8 +86,8 @@ namespace MilaZa.Core
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public static extern bool HkcMonitorSetVcpValue(string monitorId, int code, int val);
 
-        [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        public static extern bool HkcMonitorSetWinVcpValue(string monitorId, int code, int val);
+        [DllImport(DllName, EntryPoint = "HkcMonitorSetWinVcpValue", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+        public static extern bool GartetroMonitorSetWinVcpValue(string monitorId, int code, int val);
 
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public static extern bool HkcMonitorSetWmiBrightness(string monitorId, int val);
@@ -147,10 +146,13 @@ namespace MilaZa.Core
 
         #region 方法封装
 
-        static HkcSdk()
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr LoadLibrary(string lpFileName);
+
+        static GartetroSdk()
         {
-            // 设置 DLL 解析器
-            NativeLibrary.SetDllImportResolver(typeof(HkcSdk).Assembly, ResolveDllImport);
+            // 设置 DLL 解析器（net48 无 NativeLibrary：Windows 上先按解析出的完整路径加载，之后的 DllImport 用同一模块；Mono 下找程序旁的 libgartetro_sdk.so）
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT) ResolveDllImport(DllName, typeof(GartetroSdk).Assembly, null);
         }
 
         // 自定义 DLL 解析方法
@@ -168,8 +170,8 @@ namespace MilaZa.Core
                     return _nativeLibraryHandle;
                 }
 
-                var dllPath = NativeRuntimePathResolver.ResolveHkcSdkPath(AppContext.BaseDirectory);
-                _nativeLibraryHandle = NativeLibrary.Load(dllPath);
+                var dllPath = NativeRuntimePathResolver.ResolveGartetroSdkPath(AppContext.BaseDirectory);
+                _nativeLibraryHandle = LoadLibrary(dllPath);
                 LogHelper.Info($"load sdk dll: {dllPath}，ProcessArch: {(Environment.Is64BitProcess ? "x64" : "x86")}");
                 return _nativeLibraryHandle;
             }
@@ -203,15 +205,15 @@ namespace MilaZa.Core
 
             logCallback = (IntPtr msg) =>
             {
-                var str = Marshal.PtrToStringUTF8(msg);
+                var str = PtrToStringUTF8(msg);
                 OnLog?.Invoke(str);
                 HkcMonitorFreeString(msg);
             };
 
             windowChangeCallback = (titleName, winInfo) =>
             {
-                var title = Marshal.PtrToStringUTF8(titleName);
-                var info = Marshal.PtrToStringUTF8(winInfo);
+                var title = PtrToStringUTF8(titleName);
+                var info = PtrToStringUTF8(winInfo);
                 OnWindowChanged?.Invoke(title, info);
                 HkcMonitorFreeString(titleName);
                 HkcMonitorFreeString(winInfo);
@@ -224,7 +226,7 @@ namespace MilaZa.Core
 
             monitorAttrChangeCallback = (monitorId, w, h, hz) =>
             {
-                string info = Marshal.PtrToStringUTF8(monitorId);
+                string info = PtrToStringUTF8(monitorId);
                 OnMonitorAttrChanged?.Invoke(info, w, h, hz);
                 HkcMonitorFreeString(monitorId);
             };
@@ -234,6 +236,17 @@ namespace MilaZa.Core
             HkcMonitoSetWindowChangeCallback(windowChangeCallback);
             HkcMonitoSetMonitorChangeCallback(monitorChangeCallback);
             HkcMonitoSetMonitorAttrChangeCallback(monitorAttrChangeCallback);
+        }
+
+        // net48 无 Marshal.PtrToStringUTF8：读到结尾的 0，按 UTF-8 解码
+        private static string? PtrToStringUTF8(IntPtr ptr)
+        {
+            if (ptr == IntPtr.Zero) return null;
+            int len = 0;
+            while (Marshal.ReadByte(ptr, len) != 0) len++;
+            var bytes = new byte[len];
+            Marshal.Copy(ptr, bytes, 0, len);
+            return System.Text.Encoding.UTF8.GetString(bytes);
         }
 
         // 安全释放方法
@@ -248,7 +261,7 @@ namespace MilaZa.Core
             }
             try
             {
-                var str = Marshal.PtrToStringUTF8(ptr);
+                var str = PtrToStringUTF8(ptr);
                 HkcMonitorFreeString(ptr);
 
                 LogHelper.Info("从 SDK 获取字符串: " + str);
@@ -293,7 +306,7 @@ namespace MilaZa.Core
                 var ptr = HkcMonitorGetMonitorsEDIDInfo();
                 str = (ptr == IntPtr.Zero || ptr == new IntPtr(-1))
                     ? null
-                    : Marshal.PtrToStringUTF8(ptr);
+                    : PtrToStringUTF8(ptr);
             }
 
           LogHelper.Info($"monitors edid info: {str}");
@@ -338,7 +351,7 @@ namespace MilaZa.Core
                 {
                     PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                     Thread.Sleep(150);
-                    HkcMonitorSetWinVcpValue(monitorId, 0x51, 1);
+                    GartetroMonitorSetWinVcpValue(monitorId, 0x51, 1);
                     string r = PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                     LogHelper.Info($"[公用协议强制] 第{i + 1}次尝试: {(string.IsNullOrEmpty(r) ? "失败" : "成功")}");
                     if (!string.IsNullOrEmpty(r))
@@ -359,7 +372,7 @@ namespace MilaZa.Core
                 LogHelper.Info("私有协议没有获取到，采用公用协议");
                 PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                 Thread.Sleep(150);
-                HkcMonitorSetWinVcpValue(monitorId, 0x51, 1);
+                GartetroMonitorSetWinVcpValue(monitorId, 0x51, 1);
                 result = PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                 LogHelper.Info("发送指令后通过PtrToStringAndFree解析显示器能力: " + result);
                 AppState.IsPublic = true;
@@ -614,7 +627,7 @@ namespace MilaZa.Core
                 {
 
                     interfaceType = "公用接口";
-                    result = HkcMonitorSetWinVcpValue(monitorId, code, value);
+                    result = GartetroMonitorSetWinVcpValue(monitorId, code, value);
                 }
 
                 LogHelper.Info(
@@ -671,7 +684,7 @@ namespace MilaZa.Core
             else
             {
                 interfaceType = "公用接口";
-                result = HkcMonitorSetWinVcpValue(monitorId, code, value);
+                result = GartetroMonitorSetWinVcpValue(monitorId, code, value);
             }
 
             LogHelper.Info(
@@ -944,7 +957,7 @@ namespace MilaZa.Core
 
                 if (AppState.IsPublic)
                 {
-                    var publicResult = PtrToStringAndFree(HkcMonitorGetWinVcpValue(monitorId, code));
+                    var publicResult = HkcMonitorGetWinVcpValue(monitorId, code).ToString();
                     LogHelper.Info($"Public VCP value: {publicResult} for monitor {monitorId}, code {code}");
                     return publicResult;
                 }
@@ -1115,7 +1128,7 @@ namespace MilaZa.Core
         {
             EnsureInitialized();
             //设置封锁状态
-            if (!HkcMonitorSetWinVcpValue(monitorId, 0x51, mode))
+            if (!GartetroMonitorSetWinVcpValue(monitorId, 0x51, mode))
             {
                 return null;
             }
@@ -1131,7 +1144,7 @@ namespace MilaZa.Core
             }
 
             // 手动转字符串并释放内存
-            var result = Marshal.PtrToStringUTF8(ptr);
+            var result = PtrToStringUTF8(ptr);
             HkcMonitorFreeString(ptr);
             return result;
         }
