@@ -2,7 +2,8 @@
  * 替身：显示器 SDK gartetro_sdk.dll（原 hkc_sdk.dll，导出名仍为 Hkc*）以及它背后经 DDC/CI 连接的显示器。
  * 仅用于非 Windows（Mono 按 [DllImport("gartetro_sdk.dll")] 找到程序旁的 libgartetro_sdk.so）。
  *
- * 模拟显示器来自数据文件：环境变量 GARTETRO_SDK_MONITORS，否则为本源文件旁的 monitors.txt（格式见该文件）。
+ * 模拟显示器来自数据文件：环境变量 GARTETRO_SDK_MONITORS，否则为本 .so 旁的 gartetro_monitors.txt（构建时由
+ * stubs/gartetro_sdk/monitors.txt 复制过去，格式见该文件）。
  * VCP 值按显示器保存在进程内存里（不落盘），私有与公共协议读写同一份值，进程结束即恢复起始值。
  * 状态块（私有 VCP 0x59；公共协议写 0x51=2 后 HkcMonitorGetWinAblitiy 返回 vcp(...)）由当前值按
  * MonitorParser（001_GamingDock/src/Core/MonitorParser.cs）的布局生成。公共协议能力通道：HKC 显示器写 0x51=1 前无数据。
@@ -94,9 +95,10 @@ static void here(char *dir, size_t n)
 
 static void load(void)
 {
-    char path[1024], src[] = __FILE__, line[4096];
+    char dir[1024], path[1200], line[4096];
     const char *env = getenv("GARTETRO_SDK_MONITORS");
-    snprintf(path, sizeof path, "%s/monitors.txt", dirname(src));
+    here(dir, sizeof dir);
+    snprintf(path, sizeof path, "%s/gartetro_monitors.txt", dir);
     FILE *f = fopen(env ? env : path, "r");
     if (!f) return;
     Monitor *m = NULL;
