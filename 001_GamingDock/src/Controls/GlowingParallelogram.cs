@@ -41,6 +41,17 @@ public class GlowingParallelogram : Control
 
     protected override void OnMouseLeave(EventArgs e) { _hover = false; Invalidate(); base.OnMouseLeave(e); }
 
+    protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); ApplyShapeRegion(); }
+
+    protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); ApplyShapeRegion(); }
+
+    // 只在平行四边形（含发光余量）内绘制和响应点击：相邻卡片交错排放，互不遮住
+    private void ApplyShapeRegion()
+    {
+        using (var path = HuiTu.XieBian(new RectangleF(0, 0, Width, Height), SkewAngle, CornerRadius))
+            Region = new Region(path);
+    }
+
     protected override void OnPaint(PaintEventArgs e)
     {
         var g = e.Graphics;
