@@ -630,9 +630,10 @@ namespace MilaZa
             issmall = true;
             Program.ApiContext.issmall = issmall;
             smallButton1.ResetVisualState();
-            Hide(); // 隐藏窗口
+            // 先改 ShowInTaskbar 和 WindowState 再 Hide：两者都会重建句柄，Mono 下会把已隐藏的窗口重新显示
             ShowInTaskbar = false; // 不显示在任务栏
             WindowState = FormWindowState.Minimized; // 最小化当前窗口
+            Hide(); // 隐藏窗口
         }
 
         private void closeButton1_Click(object sender, EventArgs e)

@@ -658,6 +658,7 @@ namespace MilaZa
         private static bool IsBlockedMouseMessage(int message)
         {
             return message == 0x0201 ||
+                   message == 0x0202 || // 抬起也拦：Mono 在 WM_LBUTTONUP 上触发 Click
                    message == 0x0203 ||
                    message == 0x0204 ||
                    message == 0x0206 ||
