@@ -42,7 +42,7 @@ public class LightLabel : Control
     {
         base.OnPaint(e);
         Color color = !Enabled ? HuiTu.Hui : _isLighted ? Color.White : ThemeColors.MutedText;
-        var textRect = new Rectangle(Padding.Left, 0, Width - Padding.Horizontal, Height - 3);
+        var textRect = new Rectangle(0, 0, Width, Height - 3);
         Font font = _iscn ? Font : HuiTu.XiWen(Font);
         TextRenderer.DrawText(e.Graphics, _labelText, font, textRect, color,
             TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);

@@ -83,6 +83,7 @@ namespace MilaZa
                             return;
                         }
                         ApplyMonitorStatus(config);
+                        WriteColor(scene, CancellationToken.None);
                         SafeInvoke(() =>
                         {
                             BindToUI(config);

@@ -346,6 +346,7 @@ namespace MilaZa
                 try
                 {
                     LogHelper.Info("情景模式下标" + modeIndex.ToString());
+                    if (isAutoBackup) status = await LoadUserModeStatusAsync(modeIndex);
                 }
                 catch (Exception ex)
                 {
@@ -474,10 +475,10 @@ namespace MilaZa
                 System.Threading.Thread.Sleep(30);
 
                 // Gamma（UnifiedMappingHelper转换）
-                int gammaValue = Tools.UnifiedMappingHelper.GetValue("GamaModel", status.Gamma.ToString());
+                int gammaValue = status.Gamma;
                 if (gammaValue != 0)
                 {
-                    GartetroSdk.SetVcpValue(monitorId, 0x72, gammaValue);
+                    GartetroSdk.SetVcpValue(monitorId, 0x23, gammaValue);
                     System.Threading.Thread.Sleep(30);
                 }
 
@@ -485,7 +486,7 @@ namespace MilaZa
                 System.Threading.Thread.Sleep(30);
 
                 // OD（UnifiedMappingHelper转换）
-                int odValue = Tools.UnifiedMappingHelper.GetValue("ODTimeModel", status.OD.ToString());
+                int odValue = status.OD;
                 if (odValue != 0)
                 {
                     GartetroSdk.SetVcpValue(monitorId, 0x1C, odValue);
@@ -493,7 +494,7 @@ namespace MilaZa
                 }
 
                 // HDR（UnifiedMappingHelper转换）
-                int hdrValue = Tools.UnifiedMappingHelper.GetValue("HDRModel", status.HDR.ToString());
+                int hdrValue = status.HDR;
                 if (hdrValue != 0)
                 {
                     GartetroSdk.SetVcpValue(monitorId, 0x21, hdrValue);
@@ -501,7 +502,7 @@ namespace MilaZa
                 }
 
                 // DIC（UnifiedMappingHelper转换）
-                int dicValue = Tools.UnifiedMappingHelper.GetValue("DICModel", status.DIC.ToString());
+                int dicValue = status.DIC;
                 if (dicValue != 0)
                 {
                     GartetroSdk.SetVcpValue(monitorId, 0x1D, dicValue);
@@ -509,7 +510,7 @@ namespace MilaZa
                 }
 
                 // 低蓝光（UnifiedMappingHelper转换）
-                int blueValue = Tools.UnifiedMappingHelper.GetValue("BlueLightModel", status.LowBlue.ToString());
+                int blueValue = status.LowBlue;
                 if (blueValue != 0)
                 {
                     GartetroSdk.SetVcpValue(monitorId, 0x01, blueValue);

@@ -1,0 +1,308 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MilaZa;
+using MilaZa.Controls;
+using MilaZa.Core;
+using MilaZa.Models;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GamingDock.Tests
+{
+    // 情景模式页（任务 4–7）：主窗体在 xvfb 下真的显示，经页面上的控件操作模拟显示器 G27Q，
+    // 再从显示器读回 VCP；异步流程靠在本线程上泵消息推进
+    public class SceneTests : IClassFixture<CloudServerFixture>
+    {
+        private const string G27 = @"\\.\DISPLAY1\Monitor0";
+        private readonly CloudServerFixture _cloud;
+
+        public SceneTests(CloudServerFixture cloud)
+        {
+            _cloud = cloud;
+            Program.ApiContext.AppApi = new AppApiClient(); // 指向本测试的云端替身
+        }
+
+        private static T Get<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+        private static void On(Control c, string onEvent, EventArgs e = null) =>
+            c.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e ?? EventArgs.Empty });
+
+        // 本线程当 UI 线程：await 的续体投递到本线程建的控件上，由 Pump 里的 DoEvents 执行
+        // （Mono 的 WindowsFormsSynchronizationContext 投递到首个用它的线程，可能是先跑的别的测试的线程）
+        private sealed class UiContext : SynchronizationContext
+        {
+            private readonly Control _on = new Control();
+
+            public UiContext() => _on.CreateControl();
+
+            public override void Post(SendOrPostCallback d, object state) => _on.BeginInvoke(d, state);
+        }
+
+        [ThreadStatic] private static UiContext _ui;
+
+        private static bool Pump(Func<bool> done, int ms = 15000)
+        {
+            var until = DateTime.Now.AddMilliseconds(ms);
+            while (!done() && DateTime.Now < until)
+            {
+                SynchronizationContext.SetSynchronizationContext(_ui ??= new UiContext());
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        // 等“模式切换中/设置中”遮罩关掉
+        private static void Idle() =>
+            Assert.True(Pump(() => !Application.OpenForms.OfType<LoadingOverlay>().Any(o => o.Visible)), "操作未完成");
+
+        private static int Vcp(int code) => GartetroSdk.GetVcpValue(G27, code);
+
+        // 点一个模式标签（BuildSceneModeUI 按显示器 0x26 能力生成）
+        private static LightLabel ClickMode(GARTETROMain form, int code)
+        {
+            var label = Get<System.Collections.Generic.List<LightLabel>>(form, "_allLabels").Single(l => ((SceneMode)l.Tag).Code == code);
+            On(label, "OnClick");
+            Idle();
+            return label;
+        }
+
+        // 拖滑块：按下、拖到 x、松开（GradientSlider 按位置定值）
+        private static void Drag(GradientSlider slider, int x)
+        {
+            On(slider, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0));
+            On(slider, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0));
+        }
+
+        // 打开的文件对话框里填上路径并确定，随后的提示框记下文字并关掉
+        private static string AnswerDialogs(Action open, string path)
+        {
+            string text = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (f.GetType().Name.Contains("MessageBox"))
+                    {
+                        text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string;
+                        f.Close();
+                    }
+                    else if (f.AcceptButton != null && f.ActiveControl is ComboBox name && path != null)
+                    {
+                        name.Text = path;
+                        path = null;
+                        f.AcceptButton.PerformClick();
+                    }
+                }
+            };
+            timer.Start();
+            open();
+            Pump(() => text != null, 10000);
+            timer.Dispose();
+            return text;
+        }
+
+        private static GARTETROMain Start()
+        {
+            GartetroSdk.InitSdk();
+            Tools.SaveSelectedMonitorId(G27);
+            GartetroSdk.SetVcpValue(G27, 0x26, 1);
+            var form = new GARTETROMain(true) { UseStartupOverlay = false };
+            SynchronizationContext.SetSynchronizationContext(_ui ??= new UiContext());
+            form.Show();
+            Assert.True(Pump(() => Get<Panel>(form, "panel")?.Visible == true), "设备选择页未出现");
+            On(Get<Panel>(form, "panel").Controls.OfType<GlowingParallelogram>().Single(t => t.DisplayText == "显示器"), "OnClick");
+            Assert.True(Pump(() => !Get<Panel>(form, "panel").Visible && !Get<bool>(form, "_displayInitializing")), "显示器页未加载完");
+            Idle();
+            return form;
+        }
+
+        private static void Stop(GARTETROMain form)
+        {
+            form.Close();
+            form.Dispose();
+            // 程序关窗即退出，不解除 SDK 回调；测试里解除，免得回调落到已释放的窗体
+            foreach (var f in typeof(GartetroSdk).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                f.SetValue(null, ((Delegate)f.GetValue(null))?.GetInvocationList().Where(d => d.Target != form).Aggregate((Delegate)null, Delegate.Combine));
+            GartetroSdk.SetVcpValue(G27, 0x57, 1); // 起始值（0x26 除外）
+            GartetroSdk.SetVcpValue(G27, 0x26, 1);
+        }
+
+        private static void Set(ReComboBox combo, string text)
+        {
+            combo.SelectedText = text;
+            Idle();
+        }
+
+        [Fact]
+        public void A_mode_click_writes_0x26_and_lights_its_label_reset_writes_0x57_user_modes_show_import_export()
+        {
+            var form = Start();
+            try
+            {
+                var labels = Get<System.Collections.Generic.List<LightLabel>>(form, "_allLabels");
+                Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 0x12, 0x13, 0x14 }, labels.Select(l => ((SceneMode)l.Tag).Code)); // 显示器 0x26 能力（标准模式无标签）
+
+                var rpg = ClickMode(form, 3);
+                Assert.Equal(3, Vcp(0x26));
+                Assert.Equal("RPG模式", Get<Label>(form, "label1").Text);
+                Assert.Equal(new[] { rpg }, labels.Where(l => l.IsLighted));
+
+                GartetroSdk.SetVcpValue(G27, 0x10, 20);
+                On(Get<ReButton>(form, "reButton1"), "OnClick");
+                Idle();
+                Assert.Equal(80, Vcp(0x10)); // 0x57 恢复出厂值
+                Assert.Equal(80, Get<GradientSlider>(form, "gradientSlider1").Value);
+
+                ClickMode(form, 0x13);
+                Assert.Equal(0x13, Vcp(0x26));
+                Assert.Equal("用户模式2", Get<Label>(form, "label1").Text);
+                Assert.True(Get<ReButton>(form, "reButton3").Visible && Get<ReButton>(form, "reButton4").Visible);
+            }
+            finally
+            {
+                Stop(form);
+            }
+        }
+
+        [Fact]
+        public void Sliders_gamma_colour_temperature_blue_light_response_time_and_HDR_write_their_VCPs()
+        {
+            var form = Start();
+            try
+            {
+                var brightness = Get<GradientSlider>(form, "gradientSlider1");
+                Drag(brightness, brightness.Width / 4);
+                Assert.True(Pump(() => Vcp(0x10) == brightness.Value && brightness.Value != 80), "亮度未写入 0x10");
+                Assert.Equal(brightness.Value.ToString(), Get<Label>(form, "label8").Text);
+
+                On(Get<ReRadioButton>(form, "reRadioButton1"), "OnClick");
+                Assert.Equal(3, Vcp(0x23)); // 1.8
+                On(Get<ReRadioButton>(form, "reRadioButton4"), "OnClick");
+                Assert.Equal(6, Vcp(0x23)); // 2.4（SetGamma）
+
+                File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ColorTempSettings.json"));
+                Set(Get<ReComboBox>(form, "reComboBox9"), "自定义");
+                Assert.Equal(0x0C, Vcp(0x14));
+                Assert.True(Get<GradientSlider>(form, "gradientSlider6").Enabled && Get<GradientSlider>(form, "gradientSlider8").Enabled);
+                var red = Get<GradientSlider>(form, "gradientSlider6");
+                Drag(red, red.Width / 3);
+                Assert.True(Pump(() => Vcp(0x16) == red.Value), "红色未写入 0x16");
+                Set(Get<ReComboBox>(form, "reComboBox9"), "暖色");
+                Assert.Equal(5, Vcp(0x14));
+                Assert.False(red.Enabled);
+                Assert.Contains("HKCG27Q2401000123", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ColorTempSettings.json")));
+
+                Set(Get<ReComboBox>(form, "reComboBox2"), "2级");
+                Assert.Equal(3, Vcp(0x01));
+
+                Set(Get<ReComboBox>(form, "reComboBox3"), "自定义");
+                Assert.True(Pump(() => Vcp(0x1C) == 5), "响应时间未写入 0x1C");
+                var od = Get<GradientSlider>(form, "gradientSlider9");
+                Assert.True(od.Visible);
+                Drag(od, od.Width / 2);
+                Assert.True(Pump(() => Vcp(0x1E) == od.Value && od.Value > 0), "自定义 OD 未写入 0x1E");
+
+                Set(Get<ReComboBox>(form, "reComboBox4"), "开启");
+                Assert.True(Pump(() => Vcp(0x21) == 3), "HDR 未写入 0x21");
+            }
+            finally
+            {
+                Stop(form);
+            }
+        }
+
+        [Fact]
+        public void With_DIC_on_the_controls_CheckMutex_forbids_are_greyed_and_come_back_with_DIC_off()
+        {
+            var form = Start();
+            try
+            {
+                var greyed = new Control[] { Get<GradientSlider>(form, "gradientSlider1"), Get<GradientSlider>(form, "gradientSlider4"), Get<ReComboBox>(form, "reComboBox3") };
+                Assert.All(greyed, c => Assert.True(c.Enabled));
+
+                Set(Get<ReComboBox>(form, "reComboBox5"), "开启");
+                Assert.True(Pump(() => Vcp(0x1D) == 1), "DIC 未写入 0x1D");
+                ClickMode(form, 2); // 切换模式后读回状态并绑定
+                Assert.All(greyed, c => Assert.False(c.Enabled));
+                Assert.True(Get<GradientSlider>(form, "gradientSlider2").Enabled);
+
+                Set(Get<ReComboBox>(form, "reComboBox5"), "关闭");
+                Assert.True(Pump(() => Vcp(0x1D) == 2), "DIC 未关闭");
+                ClickMode(form, 3);
+                Assert.All(greyed, c => Assert.True(c.Enabled));
+            }
+            finally
+            {
+                Stop(form);
+            }
+        }
+
+        [Fact]
+        public void A_user_mode_exported_to_a_file_and_imported_on_another_user_mode_is_applied_to_the_monitor()
+        {
+            var form = Start();
+            string path = Path.Combine(Path.GetTempPath(), "scene-" + Guid.NewGuid().ToString("N") + ".json");
+            try
+            {
+                GartetroSdk.SetVcpValue(G27, 0x10, 33);
+                GartetroSdk.SetVcpValue(G27, 0x12, 70);
+                GartetroSdk.SetVcpValue(G27, 0x23, 6);
+                GartetroSdk.SetVcpValue(G27, 0x14, 5);
+                ClickMode(form, 0x12);
+                Assert.Equal("导出成功", AnswerDialogs(() => On(Get<ReButton>(form, "reButton4"), "OnClick"), path));
+                var saved = JObject.Parse(File.ReadAllText(path));
+                Assert.Equal(33, (int)saved["Brightness"]);
+                Assert.Equal("2.4", (string)saved["Gamma"]);
+                Assert.Equal("暖色", (string)saved["ColorModel"]);
+
+                GartetroSdk.SetVcpValue(G27, 0x57, 1);
+                ClickMode(form, 0x13);
+                Assert.Equal("导入成功", AnswerDialogs(() => On(Get<ReButton>(form, "reButton3"), "OnClick"), path));
+                Assert.Equal(0x13, Vcp(0x26));
+                Assert.Equal(new[] { 33, 70, 6, 5 }, new[] { Vcp(0x10), Vcp(0x12), Vcp(0x23), Vcp(0x14) });
+                Assert.Equal(33, Get<GradientSlider>(form, "gradientSlider1").Value);
+                Assert.Equal(2, (int)JObject.Parse(File.ReadAllText(SceneProfilePath.WorkConfigPath(2)))["ModeId"]);
+            }
+            finally
+            {
+                Stop(form);
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void With_AutoBackup_a_brightness_change_in_a_user_mode_is_uploaded_and_the_cloud_load_brings_it_back()
+        {
+            var form = Start();
+            try
+            {
+                form.GetType().GetField("isAutoBackup", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, true);
+                ClickMode(form, 0x12);
+                var brightness = Get<GradientSlider>(form, "gradientSlider1");
+                Drag(brightness, brightness.Width / 4);
+                int uploaded = brightness.Value;
+
+                string configs = Path.Combine(_cloud.DataDir, "configs.json");
+                Assert.True(Pump(() => File.Exists(configs) && JArray.Parse(File.ReadAllText(configs)).Any(c =>
+                    (int)c["userMode"] == 1 && (string)c["sn"] == "HKCG27Q2401000123" && (int)JObject.Parse((string)c["profile"])["Brightness"] == uploaded)), "用户模式1未上传");
+
+                ClickMode(form, 0x13);
+                GartetroSdk.SetVcpValue(G27, 0x10, 90);
+                ClickMode(form, 0x12);
+                Assert.Equal(uploaded, brightness.Value); // 来自云端，不是显示器的 90
+                Assert.Equal(0x12, Vcp(0x26));
+            }
+            finally
+            {
+                Stop(form);
+            }
+        }
+    }
+}
