@@ -17,6 +17,9 @@ namespace MilaZa
         public bool issmall;
 
         public AppApiClient AppApi { get; set; } = new AppApiClient();
+
+        // 休眠/关机定时任务引擎（启动时按 power.json 开始，软件设置页修改后重载）
+        public PowerTaskEngine PowerEngine { get; } = new PowerTaskEngine();
     }
 
     internal static class Program
@@ -35,6 +38,7 @@ namespace MilaZa
             bool reboot = args.Any(a => string.Equals(a, "reboot", StringComparison.OrdinalIgnoreCase));
             LogHelper.Info($"程序启动，参数：{string.Join(" ", args)}");
 
+            ApiContext.PowerEngine.Reload(PowerConfigService.Load());
             var mainForm = new GARTETROMain(true);
             if (reboot)
             {
