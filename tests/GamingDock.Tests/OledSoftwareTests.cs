@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
@@ -51,12 +52,22 @@ namespace GamingDock.Tests
 
         private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
 
+        // 本线程当 UI 线程：await 之后的续体排进队列，由 Pump 在本线程执行
+        // （Mono 的 WindowsFormsSynchronizationContext 投递到首个建它的线程，并行的其他测试可能先建了）
+        private sealed class UiContext : SynchronizationContext
+        {
+            public readonly ConcurrentQueue<Action> Posts = new ConcurrentQueue<Action>();
+
+            public override void Post(SendOrPostCallback d, object state) => Posts.Enqueue(() => d(state));
+        }
+
         // 跑消息循环直到条件成立（WinForms 定时器在本线程上走）
         private static bool Pump(Func<bool> done, int ms = 3000)
         {
             for (int i = 0; i < ms / 20 && !done(); i++)
             {
                 Application.DoEvents();
+                while (SynchronizationContext.Current is UiContext ui && ui.Posts.TryDequeue(out Action post)) post();
                 Thread.Sleep(20);
             }
             return done();
@@ -137,7 +148,6 @@ namespace GamingDock.Tests
         public void OLED_menu_opens_the_page_only_for_a_monitor_with_OLED_codes_else_shows_the_message()
         {
             var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var menuButton7Click = typeof(GARTETROMain).GetMethod("menuButton7_Click", BindingFlags.Instance | BindingFlags.NonPublic);
             try
             {
@@ -164,8 +174,9 @@ namespace GamingDock.Tests
                     Assert.Equal(new[] { "提示" }, captions);
                     Assert.Empty(form.Controls.Find("OLEDSet", true));
 
-                    // 有 OLED 码：OLED 头部（选中）与页面
+                    // 有 OLED 码：OLED 头部（选中）与页面（弹框的模态循环换过同步上下文，这里再设）
                     SelectMonitor(Oled);
+                    SynchronizationContext.SetSynchronizationContext(new UiContext());
                     menuButton7Click.Invoke(form, new object[] { form, EventArgs.Empty });
                     Assert.True(Pump(() => form.Controls.Find("OLEDSet", true).Length == 1));
                     Assert.True(Find<TiButton>(Find<OLEDSetHead>(form, "OLEDSetHead"), "tiButton2").IsSelectesd);
