@@ -205,6 +205,8 @@ namespace MilaZa.UserControls
                     case "用户模式二": list.moshizhiling = 19; break;
 
                     case "用户模式三": list.moshizhiling = 20; break;
+                    // 下拉框的名称来自 DisplayModel 映射（如 玩家模式1、Photography (P3-D65)），上面没有的按映射取值
+                    default: list.moshizhiling = (byte)Tools.UnifiedMappingHelper.GetValue("DisplayModel", j.ModeName); break;
 
 
                 }
@@ -334,6 +336,8 @@ namespace MilaZa.UserControls
                     case "用户模式二": list.moshizhiling = 19; break;
 
                     case "用户模式三": list.moshizhiling = 20; break;
+                    // 下拉框的名称来自 DisplayModel 映射（如 玩家模式1、Photography (P3-D65)），上面没有的按映射取值
+                    default: list.moshizhiling = (byte)Tools.UnifiedMappingHelper.GetValue("DisplayModel", j.ModeName); break;
 
 
                 }
