@@ -45,7 +45,7 @@ namespace GamingDock.Tests
         }
 
         // stubs/GraphicsCardCtrl/make_firmware.py（README 里造测试固件的办法）
-        static string MakeFirmware(string dir, string scalerFile = null)
+        internal static string MakeFirmware(string dir, string scalerFile = null)
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "stubs", "GraphicsCardCtrl", "make_firmware.py")))
