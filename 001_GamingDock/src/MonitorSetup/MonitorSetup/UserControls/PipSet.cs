@@ -25,7 +25,9 @@ namespace MilaZa.UserControls
             AutoScaleMode = AutoScaleMode.Dpi;
             monitorId = Tools.GetmonitorId();
             InitializeComponent();
+            _isInitializing = true;
             InitPipUI(this, AppState.MonitorAbility);
+            _isInitializing = false;
             HandleCreated += (s, e) =>
             {
                 if (isfirst)

@@ -21,7 +21,9 @@ namespace MilaZa.UserControls
 			AutoScaleMode = AutoScaleMode.Dpi;
 			InitializeComponent();
 			monitorId = Tools.GetmonitorId();
+			_isInitializing = true;
 			InitSingleComboBox(reComboBox1, AppState.MonitorAbility);
+			_isInitializing = false;
 
         }
 		float scale = 1f;
@@ -44,6 +46,7 @@ namespace MilaZa.UserControls
 		}		
 		private void reComboBox1_SelectedIndexChanged(object sender, EventArgs e)
 		{
+            if (_isInitializing) return;
             var val = Tools.UnifiedMappingHelper.GetValue("KVMModel", reComboBox1.SelectedText);
             var res = GartetroSdk.SetVcpValue(Tools.GetmonitorId(), 0x31, val);
             GartetroSdk.ResultMessage(res, "");
