@@ -35,12 +35,14 @@ namespace MilaZa
             bool reboot = args.Any(a => string.Equals(a, "reboot", StringComparison.OrdinalIgnoreCase));
             LogHelper.Info($"程序启动，参数：{string.Join(" ", args)}");
 
+            HotkeyManager.Start();
             var mainForm = new GARTETROMain(true);
             if (reboot)
             {
                 mainForm.WindowState = FormWindowState.Minimized;
             }
             Application.Run(mainForm);
+            HotkeyManager.Stop();
         }
 
         /// <summary>

@@ -10,20 +10,29 @@
  * - GetPrivateProfileString / WritePrivateProfileString：真实读写 INI 文件（字符串以 UTF-16 传入传出，文件存 UTF-8）；
  * - QueryPerformanceCounter / QueryPerformanceFrequency：系统单调时钟，单位纳秒；
  * - SetSuspendState：不让本机休眠，只在本库旁的 system-actions.log 追加一行记录；
- * - TipClass 的桌面绘制（GetDesktopWindow、GetDC、ReleaseDC、BitBlt）：“桌面”是 libgdiplus 的一张内存位图，BitBlt 不复制。
+ * - TipClass 的桌面绘制（GetDesktopWindow、GetDC、ReleaseDC、BitBlt）：“桌面”是 libgdiplus 的一张内存位图，BitBlt 不复制；
+ * - 全局快捷键（RegisterHotKey / UnregisterHotKey / GetMessage / PostThreadMessage / GetCurrentThreadId）：记下注册的
+ *   组合键；“按键”来自本库旁的 win32_control.txt，第一次 RegisterHotKey 之后向其追加（>>）的每行 hotkey <组合键>
+ *   （如 hotkey Ctrl+Alt+Up，键名同 Windows Forms 的 Keys：A-Z、0-9 或 D0-D9、F1-F24、Up/Down/Left/Right，或 0x 键码）
+ *   与某个已注册的组合键相同时，向注册它的线程投递 WM_HOTKEY（wParam 为热键 id），由该线程的 GetMessage 取出；
+ *   GetMessage 先取已投递的消息，没有时读控制文件，再没有就每 100ms 再看一次。
  *
  * 载入时把本库所在目录（程序目录）放到 PATH 最前：Windows 的 CreateProcess 先在程序目录里找程序，
  * Mono 只找当前目录和 PATH；这样 taskkill.exe / shutdown 的替身（同目录的脚本）总比本机的先被找到。
  */
 #define _GNU_SOURCE
+#include <ctype.h>
 #include <dlfcn.h>
 #include <iconv.h>
+#include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <sys/syscall.h>
 #include <time.h>
+#include <unistd.h>
 
 #define ERROR_SUCCESS 0
 #define ERROR_NOT_SUPPORTED 50
@@ -398,6 +407,209 @@ int WritePrivateProfileString(const uint16_t *section, const uint16_t *key, cons
     }
     free(sec), free(k), free(v), free(path), free(text);
     return f != NULL;
+}
+
+/* ---------- user32/kernel32：全局快捷键 ---------- */
+
+#define WM_QUIT 0x0012
+#define WM_HOTKEY 0x0312
+#define MAXHOTKEY 64
+#define MAXPOSTED 64
+
+typedef struct
+{
+    void *hwnd;
+    uint32_t message;
+    uintptr_t wParam;
+    intptr_t lParam;
+    uint32_t time;
+    int32_t x, y;
+} MSG;
+
+static struct { void *hwnd; int id; uint32_t mods, vk, tid; } g_hotkeys[MAXHOTKEY];
+static struct { uint32_t tid; MSG msg; } g_posted[MAXPOSTED];
+static int g_hotkeyCount, g_postedCount;
+static long g_controlOffset = -1; /* 第一次 RegisterHotKey 时的控制文件长度：只处理之后追加的行 */
+static pthread_mutex_t g_msgLock = PTHREAD_MUTEX_INITIALIZER;
+
+static uint32_t thread_id(void) { return (uint32_t)syscall(SYS_gettid); }
+
+uint32_t GetCurrentThreadId(void) { return thread_id(); }
+
+/* 以下 static 函数由调用方持 g_msgLock */
+static int post(uint32_t tid, void *hwnd, uint32_t msg, uintptr_t wParam, intptr_t lParam)
+{
+    struct timespec ts;
+    if (g_postedCount == MAXPOSTED)
+        return 0;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    g_posted[g_postedCount].tid = tid;
+    g_posted[g_postedCount].msg = (MSG){hwnd, msg, wParam, lParam, (uint32_t)(ts.tv_sec * 1000 + ts.tv_nsec / 1000000), 0, 0};
+    g_postedCount++;
+    return 1;
+}
+
+/* "Ctrl+Alt+Up" → MOD_* 与虚拟键码 */
+static int parse_keys(char *text, uint32_t *mods, uint32_t *vk)
+{
+    static const struct { const char *name; uint32_t vk; } arrows[] = {{"Left", 0x25}, {"Up", 0x26}, {"Right", 0x27}, {"Down", 0x28}};
+    char *part, *save;
+    size_t i;
+    *mods = *vk = 0;
+    for (part = strtok_r(text, "+", &save); part; part = strtok_r(NULL, "+", &save))
+    {
+        part = trim(part);
+        if (!strcasecmp(part, "Ctrl") || !strcasecmp(part, "Control"))
+            *mods |= 0x2;
+        else if (!strcasecmp(part, "Alt"))
+            *mods |= 0x1;
+        else if (!strcasecmp(part, "Shift"))
+            *mods |= 0x4;
+        else if (!strcasecmp(part, "Win"))
+            *mods |= 0x8;
+        else if (strlen(part) == 1 && isalnum((unsigned char)part[0]))
+            *vk = (uint32_t)toupper((unsigned char)part[0]);
+        else if (toupper((unsigned char)part[0]) == 'D' && strlen(part) == 2 && isdigit((unsigned char)part[1]))
+            *vk = (uint32_t)part[1];
+        else if (toupper((unsigned char)part[0]) == 'F' && atoi(part + 1) >= 1 && atoi(part + 1) <= 24)
+            *vk = 0x70 + (uint32_t)atoi(part + 1) - 1;
+        else if (!strncasecmp(part, "0x", 2))
+            *vk = (uint32_t)strtoul(part, NULL, 16);
+        else
+            for (i = 0; i < sizeof arrows / sizeof arrows[0]; i++)
+                if (!strcasecmp(part, arrows[i].name))
+                    *vk = arrows[i].vk;
+    }
+    return *vk != 0;
+}
+
+static long control_size(void)
+{
+    char file[4200];
+    FILE *f;
+    long n = 0;
+    stub_file(file, sizeof file, "win32_control.txt");
+    f = fopen(file, "r");
+    if (!f)
+        return 0;
+    fseek(f, 0, SEEK_END);
+    n = ftell(f);
+    fclose(f);
+    return n;
+}
+
+/* 读控制文件新追加的行：按下的组合键已注册时，把 WM_HOTKEY 投递给注册它的线程 */
+static void read_control(void)
+{
+    char file[4200], line[256];
+    FILE *f;
+    stub_file(file, sizeof file, "win32_control.txt");
+    f = fopen(file, "r");
+    if (!f)
+        return;
+    fseek(f, 0, SEEK_END);
+    if (ftell(f) < g_controlOffset) /* 文件被重写 */
+        g_controlOffset = 0;
+    fseek(f, g_controlOffset, SEEK_SET);
+    while (fgets(line, sizeof line, f) && strchr(line, '\n'))
+    {
+        uint32_t mods, vk;
+        int i;
+        g_controlOffset += (long)strlen(line);
+        if (strncmp(line, "hotkey ", 7) || !parse_keys(line + 7, &mods, &vk))
+            continue;
+        for (i = 0; i < g_hotkeyCount; i++)
+            if (g_hotkeys[i].mods == mods && g_hotkeys[i].vk == vk)
+            {
+                post(g_hotkeys[i].tid, g_hotkeys[i].hwnd, WM_HOTKEY, (uintptr_t)g_hotkeys[i].id, (intptr_t)(mods | vk << 16));
+                break;
+            }
+    }
+    fclose(f);
+}
+
+/* 取出本线程的第一条消息 */
+static int take(uint32_t tid, MSG *msg)
+{
+    int i;
+    for (i = 0; i < g_postedCount; i++)
+        if (g_posted[i].tid == tid)
+        {
+            *msg = g_posted[i].msg;
+            memmove(&g_posted[i], &g_posted[i + 1], sizeof g_posted[0] * (size_t)(g_postedCount - i - 1));
+            g_postedCount--;
+            return 1;
+        }
+    return 0;
+}
+
+int RegisterHotKey(void *hWnd, int id, uint32_t fsModifiers, uint32_t vk)
+{
+    int i, ok;
+    pthread_mutex_lock(&g_msgLock);
+    ok = g_hotkeyCount < MAXHOTKEY;
+    if (g_controlOffset < 0)
+        g_controlOffset = control_size();
+    for (i = 0; i < g_hotkeyCount; i++)
+        if (g_hotkeys[i].mods == (fsModifiers & 0xF) && g_hotkeys[i].vk == vk)
+            ok = 0; /* 组合键已被注册 */
+    if (ok)
+    {
+        g_hotkeys[g_hotkeyCount].hwnd = hWnd;
+        g_hotkeys[g_hotkeyCount].id = id;
+        g_hotkeys[g_hotkeyCount].mods = fsModifiers & 0xF; /* 去掉 MOD_NOREPEAT */
+        g_hotkeys[g_hotkeyCount].vk = vk;
+        g_hotkeys[g_hotkeyCount].tid = thread_id();
+        g_hotkeyCount++;
+    }
+    pthread_mutex_unlock(&g_msgLock);
+    return ok;
+}
+
+int UnregisterHotKey(void *hWnd, int id)
+{
+    int i, found = 0;
+    uint32_t tid = thread_id();
+    pthread_mutex_lock(&g_msgLock);
+    for (i = 0; i < g_hotkeyCount;)
+        if (g_hotkeys[i].hwnd == hWnd && g_hotkeys[i].id == id && (hWnd || g_hotkeys[i].tid == tid))
+        {
+            g_hotkeys[i] = g_hotkeys[--g_hotkeyCount];
+            found = 1;
+        }
+        else
+            i++;
+    pthread_mutex_unlock(&g_msgLock);
+    return found;
+}
+
+int PostThreadMessage(uint32_t idThread, uint32_t msg, uintptr_t wParam, intptr_t lParam)
+{
+    int ok;
+    pthread_mutex_lock(&g_msgLock);
+    ok = post(idThread, NULL, msg, wParam, lParam);
+    pthread_mutex_unlock(&g_msgLock);
+    return ok;
+}
+
+/* 只按线程取消息（调用方都用 hWnd 为空、不过滤） */
+int GetMessage(MSG *msg, void *hWnd, uint32_t filterMin, uint32_t filterMax)
+{
+    uint32_t tid = thread_id();
+    for (;; usleep(100000))
+    {
+        int got;
+        pthread_mutex_lock(&g_msgLock);
+        got = take(tid, msg);
+        if (!got && g_controlOffset >= 0)
+        {
+            read_control();
+            got = take(tid, msg);
+        }
+        pthread_mutex_unlock(&g_msgLock);
+        if (got)
+            return msg->message != WM_QUIT;
+    }
 }
 
 /* ---------- kernel32：高精度计数器 ---------- */
