@@ -39,12 +39,14 @@ namespace MilaZa
             LogHelper.Info($"程序启动，参数：{string.Join(" ", args)}");
 
             ApiContext.PowerEngine.Reload(PowerConfigService.Load());
+            HotkeyManager.Start();
             var mainForm = new GARTETROMain(true);
             if (reboot)
             {
                 mainForm.WindowState = FormWindowState.Minimized;
             }
             Application.Run(mainForm);
+            HotkeyManager.Stop();
         }
 
         /// <summary>
