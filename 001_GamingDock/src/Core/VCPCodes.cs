@@ -12,6 +12,7 @@ public enum VCPCodes
     PipSubInputSource = 0x29,    // 副窗口输入源
     DualModeDisplay = 0x2C,      // 双模显示
     RealTimeRefreshRate = 0x32,  // 实时刷新率
+    RefreshRateLocation = 0x33,  // 实时刷新率显示位置（RefreshLocationModel）
     Crosshair = 0x36,            // 游戏准星
 }
 
