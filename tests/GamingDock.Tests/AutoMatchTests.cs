@@ -11,6 +11,7 @@ using MilaZa.Models;
 using MilaZa.UserControls;
 using Newtonsoft.Json;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -57,7 +58,7 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public void Rule_saved_by_the_page_switches_0x26_when_its_app_comes_to_front_and_switch_off_restores_standard()
+        public void Rule_saved_by_the_page_switches_0x26_when_its_app_comes_to_front_and_switch_off_restores_standard() => OnUi(() =>
         {
             GartetroSdk.InitSdk();
             AppState.CurrentDisplayId = G27;
@@ -100,18 +101,18 @@ namespace GamingDock.Tests
             ClickSwitch(page);   // 关
             Assert.False(JsonConvert.DeserializeObject<ZiDongPiPeiModel>(File.ReadAllText(RuleFile)).isstart);
             Assert.Equal(1, GartetroSdk.GetVcpValue(G27, 0x26));
-        }
+        });
 
         [Fact]
-        public void Modes_named_only_in_the_DisplayModel_mapping_are_saved_with_their_code()
+        public void Modes_named_only_in_the_DisplayModel_mapping_are_saved_with_their_code() => OnUi(() =>
         {
             var page = PageWithRow(@"C:\Games\Player.exe", "玩家模式1");
             ClickSwitch(page);   // 开：只写文件，不碰显示器
             Assert.Equal(18, JsonConvert.DeserializeObject<ZiDongPiPeiModel>(File.ReadAllText(RuleFile)).applist.Single().moshizhiling);
-        }
+        });
 
         [Fact]
-        public void Rules_match_by_exe_name_display_name_or_title_and_unchosen_rows_match_nothing()
+        public void Rules_match_by_exe_name_display_name_or_title_and_unchosen_rows_match_nothing() => OnUi(() =>
         {
             var rule = new Applist
             {
@@ -131,6 +132,6 @@ namespace GamingDock.Tests
             unchosen.appmatchname = AppAutoMatchResolver.BuildMatchName(unchosen.appname, unchosen.appdisplayname, unchosen.apppath);
             Assert.Empty(AppAutoMatchResolver.EnumerateMatchCandidates(unchosen));
             Assert.False(AppAutoMatchResolver.IsMatch("请选择", unchosen));
-        }
+        });
     }
 }

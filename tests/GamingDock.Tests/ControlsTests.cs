@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using MilaZa.Controls;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -48,7 +49,7 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public void ReComboBox_click_opens_list_and_picking_an_item_raises_SelectedIndexChanged_with_it()
+        public void ReComboBox_click_opens_list_and_picking_an_item_raises_SelectedIndexChanged_with_it() => OnUi(() =>
         {
             var combo = new ReComboBox
             {
@@ -74,10 +75,10 @@ namespace GamingDock.Tests
                 Assert.False(combo.DroppedDown);
                 Assert.Equal("Type-C", combo.LabelText);
             }
-        }
+        });
 
         [Fact]
-        public void ReComboBox_SelectedText_selects_by_text_and_shows_unknown_text_with_no_index()
+        public void ReComboBox_SelectedText_selects_by_text_and_shows_unknown_text_with_no_index() => OnUi(() =>
         {
             var combo = new ReComboBox { Items = new[] { "画中画", "双分屏", "关闭" } };
             combo.SelectedIndex = 0;
@@ -93,10 +94,10 @@ namespace GamingDock.Tests
             Assert.Equal(-1, combo.SelectedIndex);
             Assert.Equal("不支持", combo.LabelText);
             Assert.Equal(2, raised);
-        }
+        });
 
         [Fact]
-        public void GradientSlider_drag_raises_MouseDown_then_ValueChanged_then_MouseUp_with_the_final_value()
+        public void GradientSlider_drag_raises_MouseDown_then_ValueChanged_then_MouseUp_with_the_final_value() => OnUi(() =>
         {
             var slider = new GradientSlider { Minimum = 0, Maximum = 100, Location = new Point(50, 50), Size = new Size(212, 18) };
             slider.Value = 50;
@@ -113,10 +114,10 @@ namespace GamingDock.Tests
                 Send(form, WM_LBUTTONUP, new Point(50 + 400, 59), 0, slider);
             }
             Assert.Equal(new[] { "down", "value 10", "value 50", "value 100", "up 100" }, log);
-        }
+        });
 
         [Fact]
-        public void OpenClose_click_is_seen_with_the_old_state_then_flips_unless_the_handler_set_it()
+        public void OpenClose_click_is_seen_with_the_old_state_then_flips_unless_the_handler_set_it() => OnUi(() =>
         {
             var toggle = new OpenClose { Location = new Point(20, 20) };
             var seen = new List<bool>();
@@ -138,17 +139,17 @@ namespace GamingDock.Tests
                 Assert.False(toggle.IsOpen);
             }
             Assert.Equal(new[] { false, true, false }, seen);
-        }
+        });
 
         // resx 里的图片/图标要靠 GenerateResourceUsePreserializedResources + System.Resources.Extensions 才能在 Linux 上编进去、在 Mono 下读出
         [Fact]
-        public void Images_and_icons_load_from_the_assembly_resources()
+        public void Images_and_icons_load_from_the_assembly_resources() => OnUi(() =>
         {
             var icon = (Icon)new System.ComponentModel.ComponentResourceManager(typeof(MilaZa.Loading)).GetObject("$this.Icon");
             Assert.Equal(16, icon.Width);
             Assert.Equal(318, MilaZa.Properties.Resources.headback.Width);
             using (var png = typeof(ReComboBox).Assembly.GetManifestResourceStream("MilaZa.Resources.xianshiqi.png"))
                 Assert.NotNull(Image.FromStream(png));
-        }
+        });
     }
 }

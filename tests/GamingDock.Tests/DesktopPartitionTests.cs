@@ -18,6 +18,7 @@ using MilaZa.UserControls;
 using MilaZa.Views.DeskAssistCs;
 using Newtonsoft.Json;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -26,27 +27,12 @@ namespace GamingDock.Tests
     public class DesktopPartitionCollection { }
 
     // 桌面分区（jobs.md 第 10 项）：ZhuoMianFenQuSet 的分区布局与提示层，PipSet 的 PIP/PBP 与信号切换，KvmSet 的 0x31。
-    // 页面的 async 处理的续体回到测试线程上跑（UiContext），测试抽消息等它；写了哪些 VCP 从程序日志（GartetroSdk 每次写都记一行）读
+    // 页面的 async 处理的续体回到界面线程上跑，测试抽消息等它；写了哪些 VCP 从程序日志（GartetroSdk 每次写都记一行）读
     [Collection("桌面分区")]
     public class DesktopPartitionTests : IDisposable
     {
         private const string G27 = @"\\.\DISPLAY1\Monitor0";
         private static readonly string TopologyFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "display-topology.txt");
-        private readonly SynchronizationContext _context = SynchronizationContext.Current;
-        private static readonly ZhuXianCheng UiContext = new ZhuXianCheng();
-
-        // 页面 await 之后的续体排在这里，由测试线程（建控件的线程）在 Pump 里执行，和 UI 线程的消息循环一样
-        private sealed class ZhuXianCheng : SynchronizationContext
-        {
-            private readonly System.Collections.Concurrent.ConcurrentQueue<Action> _queue = new System.Collections.Concurrent.ConcurrentQueue<Action>();
-
-            public override void Post(SendOrPostCallback d, object state) => _queue.Enqueue(() => d(state));
-
-            public void Drain()
-            {
-                while (_queue.TryDequeue(out var work)) work();
-            }
-        }
 
         public DesktopPartitionTests()
         {
@@ -55,34 +41,12 @@ namespace GamingDock.Tests
             AppState.IsPublic = false;
             AppState.CurrentDisplayId = G27;
             AppState.MonitorAbility = VCPUtil.ParseStorageInfo(GartetroSdk.GetMonitorAbility(G27));
-            WindowsFormsSynchronizationContext.AutoInstall = false;   // 建控件时不换掉 UiContext
-            SynchronizationContext.SetSynchronizationContext(UiContext);
         }
 
         public void Dispose()
         {
             GartetroSdk.SetVcpValue(G27, 0x57, 1);   // 恢复起始值
             AppState.ForceProtocol = 0;
-            SynchronizationContext.SetSynchronizationContext(_context);
-            WindowsFormsSynchronizationContext.AutoInstall = true;
-        }
-
-        private static bool Pump(Func<bool> done, int timeoutMs)
-        {
-            var sw = Stopwatch.StartNew();
-            while (!done() && sw.ElapsedMilliseconds < timeoutMs)
-            {
-                Application.DoEvents();
-                UiContext.Drain();
-                Thread.Sleep(20);
-            }
-            return done();
-        }
-
-        private static void Run(Task task)
-        {
-            Assert.True(Pump(() => task.IsCompleted, 5000));
-            task.GetAwaiter().GetResult();
         }
 
         private static T Find<T>(Control page, string name) where T : Control => (T)page.Controls.Find(name, true)[0];
@@ -140,7 +104,7 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public void Chosen_layout_is_saved_to_FenQu_json_and_its_zones_are_shown_over_the_screen_until_closed()
+        public void Chosen_layout_is_saved_to_FenQu_json_and_its_zones_are_shown_over_the_screen_until_closed() => OnUi(() =>
         {
             string fenqu = AppDomain.CurrentDomain.BaseDirectory + "FenQu.json";   // 页面写读的同一路径
             File.Delete(fenqu);
@@ -170,10 +134,10 @@ namespace GamingDock.Tests
                 Assert.True(Find<FenQuCheckBox>(reopened, "fenQuCheckBox6").IsChecked);
                 Assert.False(Find<FenQuCheckBox>(reopened, "fenQuCheckBox3").IsChecked);
             }
-        }
+        });
 
         [Fact]
-        public void Turning_PIP_on_turns_the_sniper_scope_off_first_then_sets_0x25_and_the_clone_topology_ends_extended()
+        public void Turning_PIP_on_turns_the_sniper_scope_off_first_then_sets_0x25_and_the_clone_topology_ends_extended() => OnUi(() =>
         {
             File.WriteAllText(TopologyFile, "clone\n");
             try
@@ -203,10 +167,10 @@ namespace GamingDock.Tests
             {
                 File.Delete(TopologyFile);
             }
-        }
+        });
 
         [Fact]
-        public void Video_source_swap_writes_0x2E_1_and_audio_swap_0x2E_2()
+        public void Video_source_swap_writes_0x2E_1_and_audio_swap_0x2E_2() => OnUi(() =>
         {
             Assert.True(GartetroSdk.SetVcpValue(G27, 0x25, 1));   // 画中画开
             Assert.True(GartetroSdk.SetVcpValue(G27, 0x2E, 2));
@@ -225,10 +189,10 @@ namespace GamingDock.Tests
                 Click(page, "reButton2");   // 音频源切换
                 Assert.Equal(2, GartetroSdk.GetVcpValue(G27, 0x2E));
             }
-        }
+        });
 
         [Fact]
-        public void Choosing_a_KVM_port_sets_0x31()
+        public void Choosing_a_KVM_port_sets_0x31() => OnUi(() =>
         {
             using (var form = new Form())
             {
@@ -239,10 +203,10 @@ namespace GamingDock.Tests
                 Pick(page, "reComboBox1", "Type-C");
                 Assert.Equal(2, GartetroSdk.GetVcpValue(G27, 0x31));
             }
-        }
+        });
 
         [Fact]
-        public void Opening_the_PIP_and_KVM_pages_writes_nothing()
+        public void Opening_the_PIP_and_KVM_pages_writes_nothing() => OnUi(() =>
         {
             Assert.True(GartetroSdk.SetVcpValue(G27, 0x25, 1));   // 画中画开：页面还要填尺寸、位置、副窗口输入源
             var writes = VcpWrites(() =>
@@ -261,6 +225,6 @@ namespace GamingDock.Tests
                 new PipSet().Dispose();
             });
             Assert.Empty(writes);
-        }
+        });
     }
 }

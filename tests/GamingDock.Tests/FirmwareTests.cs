@@ -10,6 +10,7 @@ using MilaZa.Core;
 using MilaZa.Services;
 using MilaZa.UserControls;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -32,25 +33,18 @@ namespace GamingDock.Tests
         // 页面放进显示出来的窗体、在本线程上跑界面消息：烧录的进度、消息和完成都经界面线程回来，同程序里一样
         private static T Pump<T>(Task<T> task, Action duringRun = null)
         {
-            while (!task.IsCompleted)
-            {
-                duringRun?.Invoke();
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            Assert.True(MainFormHost.Pump(() => { duringRun?.Invoke(); return task.IsCompleted; }), "烧录未结束");
             return task.Result;
         }
 
         [Fact]
-        public void Firmware_page_flashes_the_current_monitor_refuses_closing_while_it_burns_and_refuses_a_wrong_file()
+        public void Firmware_page_flashes_the_current_monitor_refuses_closing_while_it_burns_and_refuses_a_wrong_file() => OnUi(() =>
         {
             var dir = Path.Combine(Path.GetTempPath(), "gujian-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             var bin = LibraryTests.MakeFirmware(dir);
             string savedId = AppState.CurrentDisplayId;
             AppState.CurrentDisplayId = G27;
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             using var form = new Form { ClientSize = new System.Drawing.Size(1280, 300) };
             try
             {
@@ -76,10 +70,9 @@ namespace GamingDock.Tests
             }
             finally
             {
-                SynchronizationContext.SetSynchronizationContext(context);
                 AppState.CurrentDisplayId = savedId;
             }
-        }
+        });
 
         private static readonly FirmwareUpgradeTarget Target =
             new FirmwareUpgradeTarget(@"\\.\DISPLAY2\Monitor0", "Generic PnP Monitor", 1, @"\\.\DISPLAY2", "HKC OLED M27", "SN");
@@ -143,7 +136,7 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public async Task QiTaSet_shows_the_monitors_choices_writes_them_to_their_vcp_codes_and_offers_1to1_only_below_the_native_resolution()
+        public void QiTaSet_shows_the_monitors_choices_writes_them_to_their_vcp_codes_and_offers_1to1_only_below_the_native_resolution() => OnUi(() =>
         {
             string savedId = AppState.CurrentDisplayId;
             var start = new[] { 0x24, 0x60, 0xCC }.ToDictionary(code => code, code => GartetroSdk.GetVcpValue(G27, code));
@@ -152,16 +145,16 @@ namespace GamingDock.Tests
             try
             {
                 var page = new QiTaSet();
-                await page.InitialLoadTask;
+                Run(page.InitialLoadTask);
                 var aspect = (ReComboBox)page.Controls.Find("reComboBox1", true)[0];
                 var source = (ReComboBox)page.Controls.Find("reComboBox2", true)[0];
                 var language = (ReComboBox)page.Controls.Find("reComboBox3", true)[0];
                 Assert.Equal(new[] { "DP1", "HDMI1", "HDMI2", "Type-C" }, source.Items);
                 Assert.Equal(Tools.UnifiedMappingHelper.GetKey("SignalSourceModel", start[0x60]), source.SelectedText);
 
-                await page.RefreshAspectRatioOneToOneAvailabilityAsync("2560x1440");
+                Run(page.RefreshAspectRatioOneToOneAvailabilityAsync("2560x1440"));
                 Assert.Equal(new[] { "自动", "16:9", "16:10", "4:3" }, aspect.Items);
-                await page.RefreshAspectRatioOneToOneAvailabilityAsync("1920x1080");
+                Run(page.RefreshAspectRatioOneToOneAvailabilityAsync("1920x1080"));
                 Assert.Contains("1:1", aspect.Items);
 
                 aspect.SelectedText = "1:1";
@@ -175,6 +168,6 @@ namespace GamingDock.Tests
                 foreach (var kv in start) GartetroSdk.SetVcpValue(G27, kv.Key, kv.Value);
                 AppState.CurrentDisplayId = savedId;
             }
-        }
+        });
     }
 }

@@ -9,6 +9,7 @@ using MilaZa.Controls;
 using MilaZa.Core;
 using MilaZa.UserControls;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -52,18 +53,7 @@ namespace GamingDock.Tests
         // 防抖/后台下发：等到条件成立（最多 5 秒）
         private static void WaitUntil(Func<bool> done)
         {
-            for (int i = 0; i < 50 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(100);
-            }
-        }
-
-        // 页面建好后本线程装上 WinForms 的同步上下文，页面里 await 之后的部分要靠本线程处理消息才能继续
-        private static void Refresh(Task refresh)
-        {
-            WaitUntil(() => refresh.IsCompleted);
-            refresh.GetAwaiter().GetResult();
+            Pump(done, 5000);
         }
 
         private static int WaitVcp(int code, int expected)
@@ -73,12 +63,12 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public void DisplaySet_switch_writes_its_code_and_refresh_shows_values_changed_behind_its_back()
+        public void DisplaySet_switch_writes_its_code_and_refresh_shows_values_changed_behind_its_back() => OnUi(() =>
         {
             Set(0x32, 2);
             Set(0x2C, 2);
             var page = new DisplaySet();
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             var refresh = Field<OpenClose>(page, "openClose1");
             var location = Field<ReComboBox>(page, "reComboBox1");
             Assert.False(refresh.IsOpen);
@@ -95,20 +85,20 @@ namespace GamingDock.Tests
             Set(0x32, 2);
             Set(0x2C, 1);
             Set(0x33, 2);
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             Assert.False(refresh.IsOpen);
             Assert.True(location.IsHui);
             Assert.Equal("右上", location.SelectedText);
             Assert.True(Field<OpenClose>(page, "openClose5").IsOpen);
             Assert.Equal(2, Vcp(0x33));   // 刷新只更新界面，不下发
-        }
+        });
 
         [Fact]
-        public void TimeSet_timer_on_with_30min_writes_its_code_off_writes_7_and_refresh_maps_the_code_back()
+        public void TimeSet_timer_on_with_30min_writes_its_code_off_writes_7_and_refresh_maps_the_code_back() => OnUi(() =>
         {
             Set(0x34, 7);
             var page = new TimeSet();
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             var timer = Field<OpenClose>(page, "openClose1");
             var minutes = Field<ReComboBox>(page, "reComboBox1");
             Assert.False(timer.IsOpen);
@@ -118,19 +108,19 @@ namespace GamingDock.Tests
             Assert.Equal(2, WaitVcp(0x34, 2));
 
             Set(0x34, 4);
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             Assert.Equal("60min", minutes.SelectedText);
 
             Click(timer);
             Assert.Equal(7, WaitVcp(0x34, 7));
-        }
+        });
 
         [Fact]
-        public void ZhunXingSet_icon_and_colour_reach_the_monitor_and_come_back_on_a_reopened_page()
+        public void ZhunXingSet_icon_and_colour_reach_the_monitor_and_come_back_on_a_reopened_page() => OnUi(() =>
         {
             Set(0x36, 5);
             var page = new ZhunXingSet();
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             Assert.False(Field<OpenClose>(page, "openClose1").IsOpen);
 
             Click(Field<OpenClose>(page, "openClose1"));
@@ -142,20 +132,20 @@ namespace GamingDock.Tests
             Assert.Equal(4, Vcp(0x37));
 
             var reopened = new ZhunXingSet();
-            Refresh(reopened.RefreshFromDeviceAsync());
+            Run(reopened.RefreshFromDeviceAsync());
             Assert.True(Field<OpenClose>(reopened, "openClose1").IsOpen);
             Assert.True(Field<ZhunXingSelexted>(reopened, "zhunXingSelexted3").IsSelected);
             Assert.Equal(new[] { 4 }, Field<Panel>(reopened, "panelColors").Controls.OfType<ZhunXingSelexted>()
                 .Where(c => c.IsSelected).Select(c => (int)c.Tag));
-        }
+        });
 
         [Fact]
-        public void ZhunXingSet_turning_on_restores_the_icon_kept_in_zhunxing_dat_else_the_first_supported_one()
+        public void ZhunXingSet_turning_on_restores_the_icon_kept_in_zhunxing_dat_else_the_first_supported_one() => OnUi(() =>
         {
             File.WriteAllText(Dat("zhunxing.dat"), "4");
             Set(0x36, 5);
             var page = new ZhunXingSet();
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             Click(Field<OpenClose>(page, "openClose1"));
             Assert.Equal(4, WaitVcp(0x36, 4));
 
@@ -168,15 +158,15 @@ namespace GamingDock.Tests
             Click(Field<OpenClose>(page, "openClose1"));
             Assert.Equal(1, WaitVcp(0x36, 1));
             Assert.Equal("1", File.ReadAllText(Dat("zhunxing.dat")));
-        }
+        });
 
         [Fact]
-        public void JuJiSet_refuses_the_scope_while_DIC_is_on_and_turns_it_on_when_DIC_is_off()
+        public void JuJiSet_refuses_the_scope_while_DIC_is_on_and_turns_it_on_when_DIC_is_off() => OnUi(() =>
         {
             Set(0x1D, 1);
             Set(0x3A, 1);
             var page = new JuJiSet();
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             var scope = Field<OpenClose>(page, "openClose1");
             Assert.False(scope.Enabled);
 
@@ -192,30 +182,30 @@ namespace GamingDock.Tests
             Assert.Equal(1, Vcp(0x3A));
 
             Set(0x1D, 2);
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             Assert.True(scope.Enabled);
             Click(scope);
             Assert.Equal(2, WaitVcp(0x3A, 2));
             WaitUntil(() => !Field<bool>(page, "_isInitializing"));
             Field<ReComboBox>(page, "reComboBox1").SelectedText = "大";
             Assert.Equal(3, WaitVcp(0x3B, 3));
-        }
+        });
 
         [Theory]
         [InlineData(0x25, 1)]   // PIP
         [InlineData(0x1B, 1)]   // 护目镜
         [InlineData(0xFD, 1)]   // FreeSync
         [InlineData(0x55, 1)]   // Windows HDR
-        public void JuJiSet_is_greyed_while_a_conflicting_setting_is_on(int code, int on)
+        public void JuJiSet_is_greyed_while_a_conflicting_setting_is_on(int code, int on) => OnUi(() =>
         {
             Set(code, on);
             var page = new JuJiSet();
-            Refresh(page.RefreshFromDeviceAsync());
+            Run(page.RefreshFromDeviceAsync());
             Assert.False(Field<OpenClose>(page, "openClose1").Enabled);
-        }
+        });
 
         [Fact]
-        public void FenWeiDengSet_effect_sets_0x89_and_is_restored_from_fenwei_dat_when_turned_on_again()
+        public void FenWeiDengSet_effect_sets_0x89_and_is_restored_from_fenwei_dat_when_turned_on_again() => OnUi(() =>
         {
             Set(0x89, 9);
             var page = new FenWeiDengSet();
@@ -232,6 +222,6 @@ namespace GamingDock.Tests
             Click(light);
             Assert.Equal(2, Vcp(0x89));
             Assert.True(Field<ZhunXingSelexted>(page, "zhunXingSelexted2").IsSelected);
-        }
+        });
     }
 }

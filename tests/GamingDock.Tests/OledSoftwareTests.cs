@@ -13,6 +13,7 @@ using MilaZa.Controls;
 using MilaZa.Core;
 using MilaZa.UserControls;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -51,27 +52,6 @@ namespace GamingDock.Tests
         private static void Click(Control control) => OnClick.Invoke(control, new object[] { EventArgs.Empty });
 
         private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
-
-        // 本线程当 UI 线程：await 之后的续体排进队列，由 Pump 在本线程执行
-        // （Mono 的 WindowsFormsSynchronizationContext 投递到首个建它的线程，并行的其他测试可能先建了）
-        private sealed class UiContext : SynchronizationContext
-        {
-            public readonly ConcurrentQueue<Action> Posts = new ConcurrentQueue<Action>();
-
-            public override void Post(SendOrPostCallback d, object state) => Posts.Enqueue(() => d(state));
-        }
-
-        // 跑消息循环直到条件成立（WinForms 定时器在本线程上走）
-        private static bool Pump(Func<bool> done, int ms = 3000)
-        {
-            for (int i = 0; i < ms / 20 && !done(); i++)
-            {
-                Application.DoEvents();
-                while (SynchronizationContext.Current is UiContext ui && ui.Posts.TryDequeue(out Action post)) post();
-                Thread.Sleep(20);
-            }
-            return done();
-        }
 
         private static string[] Actions() => File.Exists(ActionsLog) ? File.ReadAllLines(ActionsLog) : new string[0];
 
@@ -114,7 +94,7 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public void OLEDSet_shows_the_monitors_OLED_values_and_writes_its_choices_to_the_codes()
+        public void OLEDSet_shows_the_monitors_OLED_values_and_writes_its_choices_to_the_codes() => OnUi(() =>
         {
             WithOledValuesRestored(() =>
             {
@@ -139,57 +119,48 @@ namespace GamingDock.Tests
 
                 // 显示器上的值变了，刷新读回
                 Assert.True(GartetroSdk.SetVcpValue(Oled, 0x3D, 1));
-                page.RefreshFromDeviceAsync().Wait();
+                Run(page.RefreshFromDeviceAsync());
                 Assert.True(Find<OpenClose>(page, "openClose3").IsOpen);
             });
-        }
+        });
 
         [Fact]
-        public void OLED_menu_opens_the_page_only_for_a_monitor_with_OLED_codes_else_shows_the_message()
+        public void OLED_menu_opens_the_page_only_for_a_monitor_with_OLED_codes_else_shows_the_message() => OnUi(() =>
         {
-            var context = SynchronizationContext.Current;
             var menuButton7Click = typeof(GARTETROMain).GetMethod("menuButton7_Click", BindingFlags.Instance | BindingFlags.NonPublic);
-            try
+            WithOledValuesRestored(() =>
             {
-                WithOledValuesRestored(() =>
+                using var form = new GARTETROMain(true);
+
+                // 没有 OLED 码：弹“当前显示器不支持OLED设置。”，不开页面（弹框由定时器关掉）
+                SelectMonitor(G27);
+                var captions = new List<string>();
+                using (var closer = new System.Windows.Forms.Timer { Interval = 200 })
                 {
-                    using var form = new GARTETROMain(true);
-
-                    // 没有 OLED 码：弹“当前显示器不支持OLED设置。”，不开页面（弹框由定时器关掉）
-                    SelectMonitor(G27);
-                    var captions = new List<string>();
-                    using (var closer = new System.Windows.Forms.Timer { Interval = 200 })
+                    closer.Tick += (s, e) =>
                     {
-                        closer.Tick += (s, e) =>
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
                         {
-                            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != form && f.Modal).ToList())
-                            {
-                                captions.Add(f.Text);
-                                f.Close();
-                            }
-                        };
-                        closer.Start();
-                        menuButton7Click.Invoke(form, new object[] { form, EventArgs.Empty });
-                    }
-                    Assert.Equal(new[] { "提示" }, captions);
-                    Assert.Empty(form.Controls.Find("OLEDSet", true));
-
-                    // 有 OLED 码：OLED 头部（选中）与页面（弹框的模态循环换过同步上下文，这里再设）
-                    SelectMonitor(Oled);
-                    SynchronizationContext.SetSynchronizationContext(new UiContext());
+                            captions.Add(f.Text);
+                            f.Close();
+                        }
+                    };
+                    closer.Start();
                     menuButton7Click.Invoke(form, new object[] { form, EventArgs.Empty });
-                    Assert.True(Pump(() => form.Controls.Find("OLEDSet", true).Length == 1));
-                    Assert.True(Find<TiButton>(Find<OLEDSetHead>(form, "OLEDSetHead"), "tiButton2").IsSelectesd);
-                });
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(context);
-            }
-        }
+                }
+                Assert.Equal(new[] { "提示" }, captions);
+                Assert.Empty(form.Controls.Find("OLEDSet", true));
+
+                // 有 OLED 码：OLED 头部（选中）与页面
+                SelectMonitor(Oled);
+                menuButton7Click.Invoke(form, new object[] { form, EventArgs.Empty });
+                Assert.True(Pump(() => form.Controls.Find("OLEDSet", true).Length == 1));
+                Assert.True(Find<TiButton>(Find<OLEDSetHead>(form, "OLEDSetHead"), "tiButton2").IsSelectesd);
+            });
+        });
 
         [Fact]
-        public void RuanJianSet_autostart_writes_the_Run_value_with_reboot_and_removes_it()
+        public void RuanJianSet_autostart_writes_the_Run_value_with_reboot_and_removes_it() => OnUi(() =>
         {
             const string run = @"Software\Microsoft\Windows\CurrentVersion\Run";
             object saved;
@@ -217,10 +188,10 @@ namespace GamingDock.Tests
                 using RegistryKey key = Registry.CurrentUser.CreateSubKey(run);
                 if (saved == null) key.DeleteValue("Gaming_Dock", false); else key.SetValue("Gaming_Dock", saved);
             }
-        }
+        });
 
         [Fact]
-        public void RuanJianSet_sleep_countdown_reaches_SetSuspendState_and_is_cleared_from_power_json()
+        public void RuanJianSet_sleep_countdown_reaches_SetSuspendState_and_is_cleared_from_power_json() => OnUi(() =>
         {
             WithPowerJsonRestored(() =>
             {
@@ -244,10 +215,10 @@ namespace GamingDock.Tests
                 Assert.True(PowerConfigService.Load().Enabled);
                 Assert.True(Pump(() => sleep.SelectedText == "关闭"));   // 页面随之显示“关闭”
             });
-        }
+        });
 
         [Fact]
-        public void Power_countdown_waits_on_a_day_not_enabled_is_cleared_by_cancel_and_stops_when_switched_off()
+        public void Power_countdown_waits_on_a_day_not_enabled_is_cleared_by_cancel_and_stops_when_switched_off() => OnUi(() =>
         {
             WithPowerJsonRestored(() =>
             {
@@ -278,10 +249,10 @@ namespace GamingDock.Tests
                 Assert.Null(engine.ShutdownRemaining);
                 Assert.Equal(before, Actions().Length);
             });
-        }
+        });
 
         [Fact]
-        public void ShutdownManager_schedules_through_shutdown_and_cancels_it()
+        public void ShutdownManager_schedules_through_shutdown_and_cancels_it() => OnUi(() =>
         {
             // 只经过程序目录里的 shutdown 替身（当前目录或 PATH 最前），绝不是本机的
             Assert.True(File.Exists(Path.Combine(Environment.CurrentDirectory, "shutdown")) ||
@@ -302,10 +273,10 @@ namespace GamingDock.Tests
             ShutdownManager.TryShutdownToday(DateTime.Now.AddHours(1).TimeOfDay, new[] { DateTime.Now.AddDays(1).DayOfWeek });
             Thread.Sleep(300);
             Assert.Equal(before, Actions().Length);
-        }
+        });
 
         [Fact]
-        public void ShutdownConfigManager_saves_days_by_name_and_loads_them_else_an_all_off_default()
+        public void ShutdownConfigManager_saves_days_by_name_and_loads_them_else_an_all_off_default() => OnUi(() =>
         {
             string path = ShutdownConfigManager.GetConfigFilePath();
             File.Delete(path);
@@ -327,6 +298,6 @@ namespace GamingDock.Tests
             {
                 File.Delete(path);
             }
-        }
+        });
     }
 }

@@ -10,6 +10,7 @@ using MilaZa.Core;
 using MilaZa.Models;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GamingDock.Tests.MainFormHost;
 
 namespace GamingDock.Tests
 {
@@ -25,41 +26,6 @@ namespace GamingDock.Tests
             _cloud = cloud;
             Program.ApiContext.AppApi = new AppApiClient(); // 指向本测试的云端替身
         }
-
-        private static T Get<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
-
-        private static void On(Control c, string onEvent, EventArgs e = null) =>
-            c.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e ?? EventArgs.Empty });
-
-        // 本线程当 UI 线程：await 的续体投递到本线程建的控件上，由 Pump 里的 DoEvents 执行
-        // （Mono 的 WindowsFormsSynchronizationContext 投递到首个用它的线程，可能是先跑的别的测试的线程）
-        private sealed class UiContext : SynchronizationContext
-        {
-            private readonly Control _on = new Control();
-
-            public UiContext() => _on.CreateControl();
-
-            public override void Post(SendOrPostCallback d, object state) => _on.BeginInvoke(d, state);
-        }
-
-        [ThreadStatic] private static UiContext _ui;
-
-        private static bool Pump(Func<bool> done, int ms = 15000)
-        {
-            var until = DateTime.Now.AddMilliseconds(ms);
-            while (!done() && DateTime.Now < until)
-            {
-                SynchronizationContext.SetSynchronizationContext(_ui ??= new UiContext());
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return done();
-        }
-
-        // 等“模式切换中/设置中”遮罩关掉
-        private static void Idle() =>
-            Assert.True(Pump(() => !Application.OpenForms.OfType<LoadingOverlay>().Any(o => o.Visible)), "操作未完成");
 
         private static int Vcp(int code) => GartetroSdk.GetVcpValue(G27, code);
 
@@ -79,57 +45,16 @@ namespace GamingDock.Tests
             On(slider, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0));
         }
 
-        // 打开的文件对话框里填上路径并确定，随后的提示框记下文字并关掉
-        private static string AnswerDialogs(Action open, string path)
-        {
-            string text = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (var f in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (f.GetType().Name.Contains("MessageBox"))
-                    {
-                        text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string;
-                        f.Close();
-                    }
-                    else if (f.AcceptButton != null && f.ActiveControl is ComboBox name && path != null)
-                    {
-                        name.Text = path;
-                        path = null;
-                        f.AcceptButton.PerformClick();
-                    }
-                }
-            };
-            timer.Start();
-            open();
-            Pump(() => text != null, 10000);
-            timer.Dispose();
-            return text;
-        }
-
         private static GARTETROMain Start()
         {
             GartetroSdk.InitSdk();
-            Tools.SaveSelectedMonitorId(G27);
             GartetroSdk.SetVcpValue(G27, 0x26, 1);
-            var form = new GARTETROMain(true) { UseStartupOverlay = false };
-            SynchronizationContext.SetSynchronizationContext(_ui ??= new UiContext());
-            form.Show();
-            Assert.True(Pump(() => Get<Panel>(form, "panel")?.Visible == true), "设备选择页未出现");
-            On(Get<Panel>(form, "panel").Controls.OfType<GlowingParallelogram>().Single(t => t.DisplayText == "显示器"), "OnClick");
-            Assert.True(Pump(() => !Get<Panel>(form, "panel").Visible && !Get<bool>(form, "_displayInitializing")), "显示器页未加载完");
-            Idle();
-            return form;
+            return MainFormHost.Start(G27);
         }
 
         private static void Stop(GARTETROMain form)
         {
-            form.Close();
-            form.Dispose();
-            // 程序关窗即退出，不解除 SDK 回调；测试里解除，免得回调落到已释放的窗体
-            foreach (var f in typeof(GartetroSdk).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                f.SetValue(null, ((Delegate)f.GetValue(null))?.GetInvocationList().Where(d => d.Target != form).Aggregate((Delegate)null, Delegate.Combine));
+            MainFormHost.Stop(form);
             GartetroSdk.SetVcpValue(G27, 0x57, 1); // 起始值（0x26 除外）
             GartetroSdk.SetVcpValue(G27, 0x26, 1);
         }
@@ -141,7 +66,7 @@ namespace GamingDock.Tests
         }
 
         [Fact]
-        public void A_mode_click_writes_0x26_and_lights_its_label_reset_writes_0x57_user_modes_show_import_export()
+        public void A_mode_click_writes_0x26_and_lights_its_label_reset_writes_0x57_user_modes_show_import_export() => OnUi(() =>
         {
             var form = Start();
             try
@@ -169,10 +94,10 @@ namespace GamingDock.Tests
             {
                 Stop(form);
             }
-        }
+        });
 
         [Fact]
-        public void Sliders_gamma_colour_temperature_blue_light_response_time_and_HDR_write_their_VCPs()
+        public void Sliders_gamma_colour_temperature_blue_light_response_time_and_HDR_write_their_VCPs() => OnUi(() =>
         {
             var form = Start();
             try
@@ -216,10 +141,10 @@ namespace GamingDock.Tests
             {
                 Stop(form);
             }
-        }
+        });
 
         [Fact]
-        public void With_DIC_on_the_controls_CheckMutex_forbids_are_greyed_and_come_back_with_DIC_off()
+        public void With_DIC_on_the_controls_CheckMutex_forbids_are_greyed_and_come_back_with_DIC_off() => OnUi(() =>
         {
             var form = Start();
             try
@@ -242,10 +167,10 @@ namespace GamingDock.Tests
             {
                 Stop(form);
             }
-        }
+        });
 
         [Fact]
-        public void A_user_mode_exported_to_a_file_and_imported_on_another_user_mode_is_applied_to_the_monitor()
+        public void A_user_mode_exported_to_a_file_and_imported_on_another_user_mode_is_applied_to_the_monitor() => OnUi(() =>
         {
             var form = Start();
             string path = Path.Combine(Path.GetTempPath(), "scene-" + Guid.NewGuid().ToString("N") + ".json");
@@ -275,10 +200,10 @@ namespace GamingDock.Tests
                 Stop(form);
                 File.Delete(path);
             }
-        }
+        });
 
         [Fact]
-        public void With_AutoBackup_a_brightness_change_in_a_user_mode_is_uploaded_and_the_cloud_load_brings_it_back()
+        public void With_AutoBackup_a_brightness_change_in_a_user_mode_is_uploaded_and_the_cloud_load_brings_it_back() => OnUi(() =>
         {
             var form = Start();
             try
@@ -303,6 +228,6 @@ namespace GamingDock.Tests
             {
                 Stop(form);
             }
-        }
+        });
     }
 }

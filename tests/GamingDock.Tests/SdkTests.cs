@@ -118,6 +118,8 @@ namespace GamingDock.Tests
             Assert.True(WaitFor(() => seen.Contains($"attr {Oled} 2560x1440@144")));
             Assert.Contains("monitor 1", seen);
             Assert.Contains(GartetroSdk.GetMonitors(), m => m.id == Dell);
+            File.AppendAllText(control, "attr " + Oled + " 3840 2160 240\n");   // 还原起始分辨率，其他测试按它判断
+            Assert.True(WaitFor(() => seen.Contains($"attr {Oled} 3840x2160@240")));
             GartetroSdk.StopHook();
         }
     }
