@@ -12,6 +12,7 @@ namespace GamingDock.Tests
     {
         private const string G27 = @"\\.\DISPLAY1\Monitor0";
         private const string Oled = @"\\.\DISPLAY2\Monitor0";
+        private const string Dell = @"\\.\DISPLAY3\Monitor0";
 
         [Fact]
         public void Start_shows_the_device_picker_then_the_monitors_with_the_HKC_monitors_mode_rate_and_abilities() => OnUi(() =>
@@ -63,6 +64,23 @@ namespace GamingDock.Tests
             {
                 Assert.Equal(1, Get<ReComboBox>(form, "reComboBox1").SelectedIndex);
                 Assert.Equal("3840x2160", Get<Label>(form, "label5").Text);
+            }
+            finally
+            {
+                Stop(form);
+            }
+        });
+
+        [Fact]
+        public void Started_on_a_saved_non_HKC_monitor_choosing_an_HKC_one_loads_the_page_for_it() => OnUi(() =>
+        {
+            var form = Start(Dell);   // 启动时跳过了加载
+            try
+            {
+                Get<ReComboBox>(form, "reComboBox1").SelectedIndex = 0;
+                Assert.True(Pump(() => Get<Label>(form, "label5").Text == "2560x1440"), "切换到 G27Q 后未加载");
+                Idle();
+                Assert.Equal("165Hz", Get<Label>(form, "label3").Text);
             }
             finally
             {

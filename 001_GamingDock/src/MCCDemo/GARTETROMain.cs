@@ -675,6 +675,7 @@ namespace MilaZa
                 // 创建新的监控器服务实例
                 _monitorService = new MonitorService(monitorId);
                 ApplyMonitor(monitor);
+                if (allModes == null) await GARTETROMain_LoadAsync();   // 启动时选中的是非HKC显示器，跳过了加载，这里补上
                 BuildSceneModeUI(allModes);
                 SetSelectedModeLabel(publicModeCode);
                 InitMonitorUI(this, AppState.MonitorAbility);
