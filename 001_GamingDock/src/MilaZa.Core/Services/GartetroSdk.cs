@@ -911,7 +911,7 @@ namespace MilaZa.Core
         }
         public static bool SetStopWatch(string monitorId, string value)
         {
-            PublicEnum.TimeIntervalEnum result = (PublicEnum.TimeIntervalEnum)Enum.Parse(typeof(PublicEnum.TimeIntervalEnum), value, true);
+            PublicEnum.StopWatchEnum result = (PublicEnum.StopWatchEnum)Enum.Parse(typeof(PublicEnum.StopWatchEnum), value, true);
             return SetVcpValue(monitorId, 53, (int)result);
         }
         public static bool JuJiEnabled(string monitorId, bool enable)
