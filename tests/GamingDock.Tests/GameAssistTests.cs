@@ -43,22 +43,13 @@ namespace GamingDock.Tests
 
         private static void Set(int code, int value) => Assert.True(GartetroSdk.SetVcpValue(G27, code, value));
 
-        private static T Field<T>(object page, string name) =>
-            (T)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
-
         // 与鼠标点击相同：控件的 OnClick 触发页面挂的 Click 处理程序（OpenClose 随后自己翻转）
         private static void Click(Control control) =>
             typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
 
-        // 防抖/后台下发：等到条件成立（最多 5 秒）
-        private static void WaitUntil(Func<bool> done)
-        {
-            Pump(done, 5000);
-        }
-
         private static int WaitVcp(int code, int expected)
         {
-            WaitUntil(() => Vcp(code) == expected);
+            Pump(() => Vcp(code) == expected, 5000);   // 防抖/后台下发：最多等 5 秒
             return Vcp(code);
         }
 
@@ -69,12 +60,12 @@ namespace GamingDock.Tests
             Set(0x2C, 2);
             var page = new DisplaySet();
             Run(page.RefreshFromDeviceAsync());
-            var refresh = Field<OpenClose>(page, "openClose1");
-            var location = Field<ReComboBox>(page, "reComboBox1");
+            var refresh = Get<OpenClose>(page, "openClose1");
+            var location = Get<ReComboBox>(page, "reComboBox1");
             Assert.False(refresh.IsOpen);
             Assert.True(location.IsHui);
 
-            Click(Field<OpenClose>(page, "openClose3"));
+            Click(Get<OpenClose>(page, "openClose3"));
             Assert.Equal(1, Vcp(0xFD));
             Click(refresh);
             Assert.Equal(1, Vcp(0x32));
@@ -89,7 +80,7 @@ namespace GamingDock.Tests
             Assert.False(refresh.IsOpen);
             Assert.True(location.IsHui);
             Assert.Equal("右上", location.SelectedText);
-            Assert.True(Field<OpenClose>(page, "openClose5").IsOpen);
+            Assert.True(Get<OpenClose>(page, "openClose5").IsOpen);
             Assert.Equal(2, Vcp(0x33));   // 刷新只更新界面，不下发
         });
 
@@ -99,8 +90,8 @@ namespace GamingDock.Tests
             Set(0x34, 7);
             var page = new TimeSet();
             Run(page.RefreshFromDeviceAsync());
-            var timer = Field<OpenClose>(page, "openClose1");
-            var minutes = Field<ReComboBox>(page, "reComboBox1");
+            var timer = Get<OpenClose>(page, "openClose1");
+            var minutes = Get<ReComboBox>(page, "reComboBox1");
             Assert.False(timer.IsOpen);
 
             Click(timer);
@@ -121,21 +112,21 @@ namespace GamingDock.Tests
             Set(0x36, 5);
             var page = new ZhunXingSet();
             Run(page.RefreshFromDeviceAsync());
-            Assert.False(Field<OpenClose>(page, "openClose1").IsOpen);
+            Assert.False(Get<OpenClose>(page, "openClose1").IsOpen);
 
-            Click(Field<OpenClose>(page, "openClose1"));
+            Click(Get<OpenClose>(page, "openClose1"));
             Assert.Equal(1, WaitVcp(0x36, 1));
-            Click(Field<ZhunXingSelexted>(page, "zhunXingSelexted3"));
+            Click(Get<ZhunXingSelexted>(page, "zhunXingSelexted3"));
             Assert.Equal(3, WaitVcp(0x36, 3));
-            var green = Field<Panel>(page, "panelColors").Controls.OfType<ZhunXingSelexted>().Single(c => (int)c.Tag == 4);
+            var green = Get<Panel>(page, "panelColors").Controls.OfType<ZhunXingSelexted>().Single(c => (int)c.Tag == 4);
             Click(green);
             Assert.Equal(4, Vcp(0x37));
 
             var reopened = new ZhunXingSet();
             Run(reopened.RefreshFromDeviceAsync());
-            Assert.True(Field<OpenClose>(reopened, "openClose1").IsOpen);
-            Assert.True(Field<ZhunXingSelexted>(reopened, "zhunXingSelexted3").IsSelected);
-            Assert.Equal(new[] { 4 }, Field<Panel>(reopened, "panelColors").Controls.OfType<ZhunXingSelexted>()
+            Assert.True(Get<OpenClose>(reopened, "openClose1").IsOpen);
+            Assert.True(Get<ZhunXingSelexted>(reopened, "zhunXingSelexted3").IsSelected);
+            Assert.Equal(new[] { 4 }, Get<Panel>(reopened, "panelColors").Controls.OfType<ZhunXingSelexted>()
                 .Where(c => c.IsSelected).Select(c => (int)c.Tag));
         });
 
@@ -146,16 +137,16 @@ namespace GamingDock.Tests
             Set(0x36, 5);
             var page = new ZhunXingSet();
             Run(page.RefreshFromDeviceAsync());
-            Click(Field<OpenClose>(page, "openClose1"));
+            Click(Get<OpenClose>(page, "openClose1"));
             Assert.Equal(4, WaitVcp(0x36, 4));
 
-            Click(Field<OpenClose>(page, "openClose1"));
+            Click(Get<OpenClose>(page, "openClose1"));
             Assert.Equal(5, WaitVcp(0x36, 5));
-            WaitUntil(() => !Field<bool>(page, "_isUpdating"));
+            Pump(() => !Get<bool>(page, "_isUpdating"), 5000);
             Assert.Equal("4", File.ReadAllText(Dat("zhunxing.dat")));   // 关闭不覆盖记忆
 
             File.WriteAllText(Dat("zhunxing.dat"), "9");                // 显示器不支持的记忆值
-            Click(Field<OpenClose>(page, "openClose1"));
+            Click(Get<OpenClose>(page, "openClose1"));
             Assert.Equal(1, WaitVcp(0x36, 1));
             Assert.Equal("1", File.ReadAllText(Dat("zhunxing.dat")));
         });
@@ -167,7 +158,7 @@ namespace GamingDock.Tests
             Set(0x3A, 1);
             var page = new JuJiSet();
             Run(page.RefreshFromDeviceAsync());
-            var scope = Field<OpenClose>(page, "openClose1");
+            var scope = Get<OpenClose>(page, "openClose1");
             Assert.False(scope.Enabled);
 
             // 页面未刷新时开启：处理程序自己读 DIC，提示后保持关闭
@@ -186,8 +177,8 @@ namespace GamingDock.Tests
             Assert.True(scope.Enabled);
             Click(scope);
             Assert.Equal(2, WaitVcp(0x3A, 2));
-            WaitUntil(() => !Field<bool>(page, "_isInitializing"));
-            Field<ReComboBox>(page, "reComboBox1").SelectedText = "大";
+            Pump(() => !Get<bool>(page, "_isInitializing"), 5000);
+            Get<ReComboBox>(page, "reComboBox1").SelectedText = "大";
             Assert.Equal(3, WaitVcp(0x3B, 3));
         });
 
@@ -201,7 +192,7 @@ namespace GamingDock.Tests
             Set(code, on);
             var page = new JuJiSet();
             Run(page.RefreshFromDeviceAsync());
-            Assert.False(Field<OpenClose>(page, "openClose1").Enabled);
+            Assert.False(Get<OpenClose>(page, "openClose1").Enabled);
         });
 
         [Fact]
@@ -209,19 +200,19 @@ namespace GamingDock.Tests
         {
             Set(0x89, 9);
             var page = new FenWeiDengSet();
-            var light = Field<OpenClose>(page, "openClose1");
+            var light = Get<OpenClose>(page, "openClose1");
             Click(light);
             Assert.Equal(5, Vcp(0x89));
 
-            Click(Field<ZhunXingSelexted>(page, "zhunXingSelexted2"));
+            Click(Get<ZhunXingSelexted>(page, "zhunXingSelexted2"));
             Assert.Equal(2, Vcp(0x89));
             Click(light);
             Assert.Equal(9, Vcp(0x89));
-            Assert.Equal("2", File.ReadAllText(Field<string>(page, "fenweipath")));
+            Assert.Equal("2", File.ReadAllText(Get<string>(page, "fenweipath")));
 
             Click(light);
             Assert.Equal(2, Vcp(0x89));
-            Assert.True(Field<ZhunXingSelexted>(page, "zhunXingSelexted2").IsSelected);
+            Assert.True(Get<ZhunXingSelexted>(page, "zhunXingSelexted2").IsSelected);
         });
     }
 }
