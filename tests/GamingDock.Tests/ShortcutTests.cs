@@ -59,7 +59,8 @@ namespace GamingDock.Tests
         [Fact]
         public void Pressed_shortcuts_change_the_monitor_and_ask_the_form_to_refresh_their_page()
         {
-            var modes = VCPUtil.ParseStorageInfo(GartetroSdk.GetMonitorAbility(G27)).SupportModes;
+            AppState.MonitorAbility = VCPUtil.ParseStorageInfo(GartetroSdk.GetMonitorAbility(G27));
+            var modes = AppState.MonitorAbility.SupportModes;
             AppState.CurrentDisplayId = G27;
             AppState.SceneModes = modes.Select(m => new QingJingModel { zhiling = (byte)m }).ToList();
             int mode = Vcp(0x26), crosshair = Vcp(0x36), timer = Vcp(0x34);
@@ -69,6 +70,10 @@ namespace GamingDock.Tests
                 commands.Add(command);
                 Interlocked.Exchange(ref Program.ApiContext.ShortcutBusy, 0);
             };
+            string remembered = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "zhunxing.dat");
+            File.WriteAllText(remembered, "2");   // 准星设置记忆的准星
+            GartetroSdk.SetVcpValue(G27, 0x36, 3);   // 准星显示中
+            GartetroSdk.SetVcpValue(G27, 0x34, 3);   // 计时器在走（45min）
             Item("jishiqi").Enabled = false;   // 页面上关掉计时器快捷键
             HotkeyManager.Save();
             HotkeyManager.Start();
@@ -83,8 +88,21 @@ namespace GamingDock.Tests
                 Press("Ctrl+Alt+Z");
                 Assert.True(commands.TryTake(out command, 5000));
                 Assert.Equal("zhunxing", command);
-                Assert.Equal(crosshair == 1 ? 2 : 1, Vcp(0x36));
-                Assert.Equal(timer, Vcp(0x34));
+                Assert.Equal(5, Vcp(0x36));   // 隐藏准星
+                Assert.Equal(3, Vcp(0x34));
+                Press("Ctrl+Alt+Z");
+                Assert.True(commands.TryTake(out command, 5000));
+                Assert.Equal(2, Vcp(0x36));   // 再按显示记忆的准星
+
+                Item("jishiqi").Enabled = true;
+                HotkeyManager.Save();
+                Press("Ctrl+Alt+T");
+                Assert.True(commands.TryTake(out command, 5000));
+                Assert.Equal("jishiqi", command);
+                Assert.Equal(7, Vcp(0x34));   // 停止计时
+                Press("Ctrl+Alt+T");
+                Assert.True(commands.TryTake(out command, 5000));
+                Assert.Equal(1, Vcp(0x34));   // 再按按计时设置的 15min 开始
             }
             finally
             {
@@ -92,6 +110,8 @@ namespace GamingDock.Tests
                 Program.ApiContext.ShortcutRefreshRequested = null;
                 GartetroSdk.SetVcpValue(G27, 0x26, mode);
                 GartetroSdk.SetVcpValue(G27, 0x36, crosshair);
+                GartetroSdk.SetVcpValue(G27, 0x34, timer);
+                File.Delete(remembered);
             }
         }
 

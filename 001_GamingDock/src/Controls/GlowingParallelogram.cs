@@ -107,6 +107,12 @@ public class GlowingParallelogram : Control
             _ => TextFormatFlags.Bottom
         };
         var textRect = Rectangle.Round(RectangleF.Inflate(shape, -ImagePadding.Left, -ImagePadding.Bottom));
+        // 文字摆在平行四边形上：取文字那一行处四边形的横向范围（宽为 shape 宽减错开距离，随高度错开）
+        float off = HuiTu.XieBianCuoKai(shape, SkewAngle);
+        float lineY = (flags & TextFormatFlags.Bottom) != 0 ? textRect.Bottom - font.Height / 2f
+            : (flags & TextFormatFlags.VerticalCenter) != 0 ? textRect.Top + textRect.Height / 2f : textRect.Top + font.Height / 2f;
+        float left = shape.Left + off * (SkewAngle >= 0 ? shape.Bottom - lineY : lineY - shape.Top) / shape.Height;
+        textRect = new Rectangle((int)left + ImagePadding.Left, textRect.Top, (int)(shape.Width - off) - ImagePadding.Horizontal, textRect.Height);
         TextRenderer.DrawText(g, DisplayText, font, textRect, Enabled ? (lit ? GlowColor : TextColor) : HuiTu.Hui, flags);
     }
 }

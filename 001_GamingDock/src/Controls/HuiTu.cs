@@ -24,8 +24,7 @@ internal static class HuiTu
     /// </summary>
     internal static GraphicsPath XieBian(RectangleF r, float skewAngle, float radius)
     {
-        float off = (float)(r.Height * Math.Tan(Math.Abs(skewAngle) * Math.PI / 180));
-        off = Math.Min(off, r.Width / 2);
+        float off = XieBianCuoKai(r, skewAngle);
         PointF[] p = skewAngle >= 0
             ? new[] { new PointF(r.Left + off, r.Top), new PointF(r.Right, r.Top), new PointF(r.Right - off, r.Bottom), new PointF(r.Left, r.Bottom) }
             : new[] { new PointF(r.Left, r.Top), new PointF(r.Right - off, r.Top), new PointF(r.Right, r.Bottom), new PointF(r.Left + off, r.Bottom) };
@@ -44,6 +43,12 @@ internal static class HuiTu
         }
         path.CloseFigure();
         return path;
+    }
+
+    /// <summary>斜边四边形上边与下边水平错开的距离（不超过宽度的一半）</summary>
+    internal static float XieBianCuoKai(RectangleF r, float skewAngle)
+    {
+        return Math.Min((float)(r.Height * Math.Tan(Math.Abs(skewAngle) * Math.PI / 180)), r.Width / 2);
     }
 
     private static PointF Toward(PointF from, PointF to, float dist)

@@ -48,10 +48,10 @@ public static class HotkeyManager
     {
         new HotkeyItem { Command = "qingjingmoshijia", Name = "情景模式：下一个", Key = Keys.Control | Keys.Alt | Keys.Up, Enabled = true, ActionType = HotkeyActionType.CycleForward, VcpCode = 0x26 },
         new HotkeyItem { Command = "qingjingmoshijian", Name = "情景模式：上一个", Key = Keys.Control | Keys.Alt | Keys.Down, Enabled = true, ActionType = HotkeyActionType.CycleBackward, VcpCode = 0x26 },
-        new HotkeyItem { Command = "jishiqi", Name = "计时器", Key = Keys.Control | Keys.Alt | Keys.T, Enabled = true, ActionType = HotkeyActionType.Toggle, VcpCode = 0x34 },
+        new HotkeyItem { Command = "jishiqi", Name = "计时器", Key = Keys.Control | Keys.Alt | Keys.T, Enabled = true, ActionType = HotkeyActionType.CycleForward, VcpCode = 0x34 },
         new HotkeyItem { Command = "shuaxinlv", Name = "实时刷新率", Key = Keys.Control | Keys.Alt | Keys.R, Enabled = true, ActionType = HotkeyActionType.Toggle, VcpCode = (int)VCPCodes.RealTimeRefreshRate },
         new HotkeyItem { Command = "jujijing", Name = "狙击镜", Key = Keys.Control | Keys.Alt | Keys.J, Enabled = true, ActionType = HotkeyActionType.Toggle, VcpCode = 0x3A },
-        new HotkeyItem { Command = "zhunxing", Name = "游戏准星", Key = Keys.Control | Keys.Alt | Keys.Z, Enabled = true, ActionType = HotkeyActionType.Toggle, VcpCode = VCPCode.Crosshair },
+        new HotkeyItem { Command = "zhunxing", Name = "游戏准星", Key = Keys.Control | Keys.Alt | Keys.Z, Enabled = true, ActionType = HotkeyActionType.CycleForward, VcpCode = VCPCode.Crosshair },
     };
 
     /// <summary>
@@ -154,6 +154,15 @@ public static class HotkeyManager
         }
     }
 
+    // 准星设置开启时的准星：记忆的（zhunxing.dat）显示器支持就用它，否则显示器支持的第一个（1～4）
+    private static int CrosshairOnValue()
+    {
+        var options = AppState.MonitorAbility?.GetVcp(VCPCode.Crosshair)?.Options ?? new List<int>();
+        string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "zhunxing.dat");
+        if (File.Exists(path) && int.TryParse(File.ReadAllText(path), out int value) && value is >= 1 and <= 4 && options.Contains(value)) return value;
+        return Enumerable.Range(1, 4).FirstOrDefault(options.Contains);
+    }
+
     private static void Press(int id)
     {
         var items = Items;
@@ -167,7 +176,13 @@ public static class HotkeyManager
         try
         {
             LogHelper.Info($"快捷键按下：{item.Name} {KeyText(item.Key)}");
-            item.CycleValues = AppState.SceneModes.Select(m => (int)m.zhiling).ToArray();
+            // 计时器、游戏准星在“开启值 ↔ 关闭值”间切换（取值同计时设置、准星设置页），其余为当前显示器的情景模式
+            item.CycleValues = item.Command switch
+            {
+                "jishiqi" => new[] { Tools.UnifiedMappingHelper.GetValue("TimerModel", "15min"), 7 },
+                "zhunxing" => new[] { CrosshairOnValue(), 5 },
+                _ => AppState.SceneModes.Select(m => (int)m.zhiling).ToArray(),
+            };
             Tools.HotkeyExecutor.Execute(Tools.GetmonitorId(), item);
         }
         catch (Exception ex)

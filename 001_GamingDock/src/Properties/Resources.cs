@@ -23,6 +23,8 @@ namespace MilaZa.Properties
 
         internal static Bitmap kaiqiguanbi => (Bitmap)ResourceManager.GetObject("kaiqiguanbi", Culture);
 
+        internal static Bitmap shezhi => (Bitmap)ResourceManager.GetObject("shezhi", Culture);
+
         internal static Bitmap tianjia => (Bitmap)ResourceManager.GetObject("tianjia", Culture);
 
         internal static Bitmap tubiaoxuanze => (Bitmap)ResourceManager.GetObject("tubiaoxuanze", Culture);
