@@ -490,47 +490,54 @@ namespace MilaZa
 
         private async void IccBack()
         {
-            var response = await Program.ApiContext.AppApi.GetIccVersionAsync(new IccKeyRequest()
+            try
             {
-                iccKey= ConfigurationManager.AppSettings["IccKey"]
-            });
-
-            if (response.code != 200)
-            {
-                throw new Exception(response.message);
-            }
-
-            using (SaveFileDialog dialog = new SaveFileDialog())
-            {
-                var url = response.data[0].appFile;
-                string fileName = System.IO.Path.GetFileName(new Uri(url).LocalPath);
-                string fileExt = Path.GetExtension(fileName);
-
-                dialog.FileName = fileName;
-                dialog.Filter = $"{fileExt} file (*{fileExt})|*{fileExt}|All files (*.*)|*.*";
-                if (dialog.ShowDialog() != DialogResult.OK) return;
-
-                string savePath = dialog.FileName;
-                try
+                var response = await Program.ApiContext.AppApi.GetIccVersionAsync(new IccKeyRequest()
                 {
-                    // ⭐ TLS（防止 HTTPS 报错）
-                    System.Net.ServicePointManager.SecurityProtocol =
-                        System.Net.SecurityProtocolType.Tls12;
+                    iccKey= ConfigurationManager.AppSettings["IccKey"]
+                });
 
-                    var handler = new System.Net.Http.HttpClientHandler();
+                if (response.code != 200)
+                {
+                    throw new Exception(response.message);
+                }
 
-                    using (var client = new System.Net.Http.HttpClient(handler))
+                using (SaveFileDialog dialog = new SaveFileDialog())
+                {
+                    var url = response.data[0].appFile;
+                    string fileName = System.IO.Path.GetFileName(new Uri(url).LocalPath);
+                    string fileExt = Path.GetExtension(fileName);
+
+                    dialog.FileName = fileName;
+                    dialog.Filter = $"{fileExt} file (*{fileExt})|*{fileExt}|All files (*.*)|*.*";
+                    if (dialog.ShowDialog() != DialogResult.OK) return;
+
+                    string savePath = dialog.FileName;
+                    try
                     {
-                        var data = await client.GetByteArrayAsync(url);
-                        File.WriteAllBytes(savePath, data);
-                    }
+                        // ⭐ TLS（防止 HTTPS 报错）
+                        System.Net.ServicePointManager.SecurityProtocol =
+                            System.Net.SecurityProtocolType.Tls12;
 
-                    MessageBox.Show("下载成功");
+                        var handler = new System.Net.Http.HttpClientHandler();
+
+                        using (var client = new System.Net.Http.HttpClient(handler))
+                        {
+                            var data = await client.GetByteArrayAsync(url);
+                            File.WriteAllBytes(savePath, data);
+                        }
+
+                        MessageBox.Show("下载成功");
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show("下载失败: " + ex.Message);
+                    }
                 }
-                catch (Exception ex)
-                {
-                    MessageBox.Show("下载失败: " + ex.Message);
-                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("下载失败: " + ex.Message);
             }
         }
 

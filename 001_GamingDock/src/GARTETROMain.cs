@@ -293,7 +293,14 @@ namespace MilaZa
                 if (File.Exists(filePath))
                 {
                     string readJson = File.ReadAllText(filePath);
-                    state = JsonSerializer.Deserialize<ColorTempSettingsState>(readJson);
+                    try
+                    {
+                        state = JsonSerializer.Deserialize<ColorTempSettingsState>(readJson);
+                    }
+                    catch (System.Text.Json.JsonException)
+                    {
+                        // 文件损坏：下面按新文件重建
+                    }
                 }
 
                 if (state == null)

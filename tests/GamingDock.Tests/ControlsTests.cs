@@ -75,6 +75,16 @@ namespace GamingDock.Tests
                 Assert.False(combo.DroppedDown);
                 Assert.Equal("Type-C", combo.LabelText);
             }
+
+            // 列表开着时关窗：窗体先释放列表、再释放本框，之后的点击不再经过已释放列表的消息过滤器
+            var open = new ReComboBox { Items = new[] { "开启", "关闭" }, Location = new Point(100, 50), Size = new Size(220, 45) };
+            Form closing = ShowForm(open);
+            Click(closing, new Point(200, 70));
+            Assert.True(open.DroppedDown);
+            closing.Close();
+            Assert.True(closing.IsDisposed);
+            var down = Message.Create(IntPtr.Zero, WM_LBUTTONDOWN, IntPtr.Zero, IntPtr.Zero);
+            Assert.False(Application.FilterMessage(ref down));
         });
 
         [Fact]

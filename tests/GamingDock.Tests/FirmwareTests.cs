@@ -82,6 +82,8 @@ namespace GamingDock.Tests
         {
             var bySource = RennoviaFirmwareTargetMatcher.Resolve(Target, new[] { "RN (DISPLAY1)", "RN (display-2)", "RN" });
             Assert.Equal((1, "sourceName"), (bySource.deviceIndex, bySource.matchStrategy));
+            // DISPLAY1 不认 DISPLAY10
+            Assert.Equal(1, RennoviaFirmwareTargetMatcher.Resolve(Target with { sourceName = @"\\.\DISPLAY1" }, new[] { "RN (DISPLAY10)", "RN (DISPLAY1)" }).deviceIndex);
 
             var single = RennoviaFirmwareTargetMatcher.Resolve(Target, new[] { "HKC MG27Q" });
             Assert.Equal((0, "single-device", "HKC MG27Q"), (single.deviceIndex, single.matchStrategy, single.deviceName));

@@ -88,7 +88,9 @@ namespace GamingDock.Tests
         public void TimeSet_timer_on_with_30min_writes_its_code_off_writes_7_and_refresh_maps_the_code_back() => OnUi(() =>
         {
             Set(0x34, 7);
+            AppState.CurrentDisplayId = @"\\.\DISPLAY2\Monitor0";   // 页面建好后才换到 G27
             var page = new TimeSet();
+            AppState.CurrentDisplayId = G27;
             Run(page.RefreshFromDeviceAsync());
             var timer = Get<OpenClose>(page, "openClose1");
             var minutes = Get<ReComboBox>(page, "reComboBox1");
@@ -139,6 +141,7 @@ namespace GamingDock.Tests
             Run(page.RefreshFromDeviceAsync());
             Click(Get<OpenClose>(page, "openClose1"));
             Assert.Equal(4, WaitVcp(0x36, 4));
+            Pump(() => !Get<bool>(page, "_isUpdating"), 5000);          // 开启的写入完成后才放开开关
 
             Click(Get<OpenClose>(page, "openClose1"));
             Assert.Equal(5, WaitVcp(0x36, 5));

@@ -42,6 +42,10 @@ namespace GamingDock.Tests
             Assert.False(Pump(() => !Get<bool>(tip, "_isVisible"), 2500));
             Assert.True(Pump(() => !Get<bool>(tip, "_isVisible"), 5000));
             Assert.Equal(IntPtr.Zero, Get<IntPtr>(tip, "_desktopHdc"));
+
+            // 收起后再显示，重新数三次
+            tip.Show("亮度 60");
+            Assert.False(Pump(() => !Get<bool>(tip, "_isVisible"), 2500));
             tip.Dispose();
         });
 

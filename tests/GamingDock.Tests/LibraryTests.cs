@@ -3,6 +3,7 @@ using System.Text;
 using JallaRo;
 using RENNOVIA;
 using WinISP;
+using WinISP.BaseClass;
 using Xunit;
 
 namespace GamingDock.Tests
@@ -111,6 +112,43 @@ namespace GamingDock.Tests
         }
 
         [Fact]
+        public void A_last_data_byte_on_a_4KB_boundary_is_flashed_in_a_sector_of_its_own()
+        {
+            var bin = MakeFirmware(TempDir());
+            var data = File.ReadAllBytes(bin);
+            Array.Resize(ref data, 0x42001);   // 补 0 字节（和不变）：最后一个非 0xFF 字节在 0x42000，正落在 4 KB 边界上
+            File.WriteAllBytes(bin, data);
+
+            var (ok, output) = FlashCapturingOutput(bin);
+
+            Assert.True(ok, output);
+            Assert.Contains("Sent Bytes : " + 0x43000 + ",", output);
+        }
+
+        [Fact]
+        public void A_run_that_throws_reports_failure_and_the_next_run_of_the_same_task_goes_ahead()
+        {
+            // 固件头的 FW 版本只有 1 个字符：FW_OPT_1 比较版本时抛出异常
+            var dir = TempDir();
+            var shortVersion = Path.Combine(dir, "short-version.txt");
+            File.WriteAllLines(shortVersion, File.ReadAllLines(ScalerFile).Select(l => l.StartsWith("fwversion=") ? "fwversion=1" : l));
+            var isp = new RENNOVIAIspTask(RENNOVIAIspTask.FW_OPT.FW_OPT_1);
+            Assert.NotEmpty(isp.getMonitorList());
+            Assert.True(isp.SetConnectMonitorIndex(0));
+            var messages = new List<string>();
+            var results = new List<bool>();
+            var done = new SemaphoreSlim(0);
+            isp._ShowMessageHandler += (level, msg) => messages.Add(msg);
+            isp._IspTaskCompletedHandler += (result, msg) => { results.Add(result); done.Release(); };
+
+            isp.RunIspAsycn(MakeFirmware(dir, shortVersion));
+            Assert.True(done.Wait(30000), "第一次烧录没有结束");
+            isp.RunIspAsycn(MakeFirmware(TempDir()));
+            Assert.True(done.Wait(60000), string.Join("\n", messages));
+            Assert.Equal(new[] { false, true }, results);
+        }
+
+        [Fact]
         public void DDC_Get_reads_return_the_connected_scalers_names_and_version()
         {
             var isp = new RENNOVIAIspTask(RENNOVIAIspTask.FW_OPT.FW_OPT_1);
@@ -132,6 +170,17 @@ namespace GamingDock.Tests
             Assert.False(isp.SetConnectMonitorIndex(1));
             Assert.Contains(messages, m => m.StartsWith("Connect RENNOVIA device fail!"));
             Assert.True(isp.SetConnectMonitorIndex(0));
+        }
+
+        [Fact]
+        public void ReadData_without_a_command_array_reads_the_reply_at_the_DDC_CI_read_address()
+        {
+            var i2c = new GraphicCardI2CCtrl();
+            Assert.True(i2c.WriteData(new byte[] { 0x6E, 0x51, 0x82, 0xCC, 0xA9, 0x6E ^ 0x51 ^ 0x82 ^ 0xCC ^ 0xA9 }));   // CC A9：读工具标志
+            var reply = new byte[4];
+
+            Assert.True(i2c.ReadData(reply));
+            Assert.Equal(new byte[] { 0x6E, 0x81 }, reply.Take(2));
         }
 
         [Fact]

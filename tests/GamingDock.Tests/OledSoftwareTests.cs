@@ -248,6 +248,13 @@ namespace GamingDock.Tests
                 engine.Reload(config);
                 Assert.Null(engine.ShutdownRemaining);
                 Assert.Equal(before, Actions().Length);
+
+                // 定时关机：上次检查在关机时刻前半秒，这次已过了几秒（错过那一秒的窗口）也关机
+                var fixedTime = DateTime.Now.AddSeconds(-5);
+                engine.Reload(new PowerConfig { Enabled = true, EnableFixedShutdownTime = true, ShutdownHour = fixedTime.Hour, ShutdownMinute = fixedTime.Minute });
+                typeof(PowerTaskEngine).GetField("_lastTick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(engine, DateTime.Today.AddHours(fixedTime.Hour).AddMinutes(fixedTime.Minute).AddMilliseconds(-500));
+                Assert.True(Pump(() => Actions().Skip(before).Any(a => a.EndsWith("shutdown /s /t 0"))));
             });
         });
 
@@ -266,6 +273,9 @@ namespace GamingDock.Tests
             ShutdownManager.CancelShutdown();
             Assert.True(Pump(() => !File.Exists(pending)));
             Assert.False(ShutdownManager.IsShutdownPending());
+            int logged = Actions().Length;
+            ShutdownManager.StandbyAfter(1);
+            Assert.True(Pump(() => Actions().Skip(logged).Any(a => a.EndsWith("shutdown /h /t 60 /f"))));
 
             Assert.Throws<ArgumentException>(() => ShutdownManager.ShutdownAt(DateTime.Now.AddMinutes(-1)));
             int before = Actions().Length;

@@ -89,6 +89,11 @@ namespace GamingDock.Tests
                 Assert.Equal(0x13, Vcp(0x26));
                 Assert.Equal("用户模式2", Get<Label>(form, "label1").Text);
                 Assert.True(Get<ReButton>(form, "reButton3").Visible && Get<ReButton>(form, "reButton4").Visible);
+
+                // 显示器上换到用户模式1后刷新：记下的是点亮的 1，不是熄灭的 2
+                GartetroSdk.SetVcpValue(G27, 0x26, 0x12);
+                Run((System.Threading.Tasks.Task)Call(form, "RefreshSceneModePageOnlyAsync"));
+                Assert.Equal(1, Get<int>(form, "modelIndex"));
             }
             finally
             {
@@ -127,12 +132,21 @@ namespace GamingDock.Tests
                 Set(Get<ReComboBox>(form, "reComboBox2"), "2级");
                 Assert.Equal(3, Vcp(0x01));
 
+                int customOd = Vcp(0x1E);
                 Set(Get<ReComboBox>(form, "reComboBox3"), "自定义");
                 Assert.True(Pump(() => Vcp(0x1C) == 5), "响应时间未写入 0x1C");
+                Assert.False(Pump(() => Vcp(0x1E) != customOd, 1000), "选自定义改掉了自定义 OD");
                 var od = Get<GradientSlider>(form, "gradientSlider9");
                 Assert.True(od.Visible);
                 Drag(od, od.Width / 2);
                 Assert.True(Pump(() => Vcp(0x1E) == od.Value && od.Value > 0), "自定义 OD 未写入 0x1E");
+                // 刷新两次，下面一行只下移一次；显示器换成非自定义后刷新，滑块收起、回原位
+                Run((System.Threading.Tasks.Task)Call(form, "RefreshUiAsync"));
+                Run((System.Threading.Tasks.Task)Call(form, "RefreshUiAsync"));
+                Assert.Equal(182 + 20, Get<Label>(form, "label23").Top);
+                GartetroSdk.SetVcpValue(G27, 0x1C, 1);
+                Run((System.Threading.Tasks.Task)Call(form, "RefreshUiAsync"));
+                Assert.Equal((false, 182), (od.Visible, Get<Label>(form, "label23").Top));
 
                 Set(Get<ReComboBox>(form, "reComboBox4"), "开启");
                 Assert.True(Pump(() => Vcp(0x21) == 3), "HDR 未写入 0x21");

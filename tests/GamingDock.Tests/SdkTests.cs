@@ -97,6 +97,10 @@ namespace GamingDock.Tests
             UseProtocol(false);
             new MonitorService(G27).SetVcp(0x87, 7);
             Assert.True(WaitFor(() => GartetroSdk.GetVcpValue(G27, 0x87) == 7));
+
+            // 平滑调节第一次就从显示器当前值逼近目标
+            new MonitorService(G27).SetVcpSmooth(0x87, 17);
+            Assert.True(WaitFor(() => GartetroSdk.GetVcpValue(G27, 0x87) == 17));
         }
 
         [Fact]

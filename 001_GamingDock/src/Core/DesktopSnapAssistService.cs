@@ -100,5 +100,13 @@ internal sealed class DesktopSnapAssistService : IDisposable
         }
 
         protected override bool ShowWithoutActivation => true;
+
+        protected override void Dispose(bool disposing)
+        {
+            // 编号的字体随块一起释放
+            Font font = disposing && Controls.Count > 0 ? Controls[0].Font : null;
+            base.Dispose(disposing);
+            font?.Dispose();
+        }
     }
 }

@@ -42,7 +42,9 @@ public class MonitorCommandDispatcher
             {
                 if (_queue.Count == 0)
                 {
+                    // 在锁内报空闲：之后入队的命令报“执行中”一定在它后面
                     _running = false;
+                    OnStatusChanged?.Invoke(1);
                     break;
                 }
                 work = _queue.Dequeue();
@@ -57,7 +59,5 @@ public class MonitorCommandDispatcher
                 LogHelper.Error("显示器命令执行异常：" + ex.Message);
             }
         }
-
-        OnStatusChanged?.Invoke(1);
     }
 }

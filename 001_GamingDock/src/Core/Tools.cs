@@ -633,7 +633,8 @@ namespace MilaZa.Core
                 // 只处理在允许列表中的模式
                 foreach (var mode in allModes)
                 {
-                    if (AppState.MonitorAbility.SupportModes.Contains(mode))
+                    // 没有名称的模式（如 33）不列出
+                    if (AppState.MonitorAbility.SupportModes.Contains(mode) && UnifiedMappingHelper.GetKey("DisplayModel", mode) != "")
                     {
                         result[mode] = UnifiedMappingHelper.GetKey("DisplayModel", mode);
                     }

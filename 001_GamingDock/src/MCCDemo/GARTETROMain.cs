@@ -150,10 +150,12 @@ namespace MilaZa
             _applyCts?.Cancel();
             _applyCts = new CancellationTokenSource();
             var ct = _applyCts.Token;
+            bool acquired = false;
 
             try
             {
                 await _applyLock.WaitAsync(ct);
+                acquired = true;
 
                 DisableUI();
 
@@ -165,10 +167,12 @@ namespace MilaZa
             }
             finally
             {
-                if (_applyLock.CurrentCount == 0)
+                // 等锁时就被取消的，没拿到锁也没禁用界面
+                if (acquired)
+                {
                     _applyLock.Release();
-
-                EnableUI();
+                    EnableUI();
+                }
             }
         }
 
@@ -382,8 +386,8 @@ namespace MilaZa
                 int hexValue = selectedItem.Key;
                 // 如果需要以十六进制字符串显示：
                 Console.WriteLine($"Gamma 值 {profile.Gamma} 对应的代码是 0x{hexValue:X2}");
+                GartetroSdk.SetVcpValue(monitorId, 0x23, selectedItem.Key);
             }
-            GartetroSdk.SetVcpValue(monitorId, 0x23, selectedItem.Key);
             if (profile.Gamma != null && radioButtonMap.ContainsKey(profile.Gamma))
             {
                 var radio = radioButtonMap[profile.Gamma];
@@ -403,7 +407,7 @@ namespace MilaZa
             }
             else
             {
-                GartetroSdk.GetVcpValue(monitorId, 0x1E);
+                GartetroSdk.SetVcpValue(monitorId, 0x1E, profile.ODValue);
             }
             //HDR
             int hdrValue = MilaZa.Core.Tools.UnifiedMappingHelper.GetValue("HDRModel", profile.HDRModel);
@@ -431,6 +435,9 @@ namespace MilaZa
             }
             else
             {
+                GartetroSdk.SetVcpValue(monitorId, 0x16, profile.Red);
+                GartetroSdk.SetVcpValue(monitorId, 0x18, profile.Green);
+                GartetroSdk.SetVcpValue(monitorId, 0x1a, profile.Blue);
                 int red = GartetroSdk.GetVcpValue(monitorId, 0x16);
                 gradientSlider6.Value = red;
                 label29.Text = gradientSlider6.Value.ToString();
@@ -729,7 +736,7 @@ namespace MilaZa
             catch (Exception ex)
             {
                 LogHelper.Error("切换显示器错误：" + ex.Message);
-
+                CenterFormClass.CloseLoading();
             }
         }
 

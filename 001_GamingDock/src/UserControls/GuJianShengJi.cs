@@ -203,7 +203,7 @@ namespace MilaZa.UserControls
             Tools.SetControlToDisabledStyle(reButton1, reButton2);
             try
             {
-                // 一个页面只建一个烧录任务：JallaRo 的显卡控制句柄是静态的，旧实例析构时会释放它
+                // 一个页面只建一个烧录任务：JallaRo 的显卡控制句柄是静态的，各实例共用，最后一个实例析构时释放它
                 if (_isp == null)
                 {
                     _isp = new RENNOVIAIspTask(RENNOVIAIspTask.FW_OPT.FW_OPT_1);

@@ -199,6 +199,7 @@ namespace MilaZa.UserControls
         private void RefreshMonitorStatus()
         {
             _isInitializing = true;
+            monitorId = Tools.GetmonitorId();
 
             try
             {

@@ -320,6 +320,10 @@ namespace MilaZa
 
                     await RefreshCurrentPageAfterMonitorChangeAsync(pageBeforeDisplayChange);
                 }
+                catch (Exception ex)
+                {
+                    LogHelper.Error("[显示器恢复] 刷新失败：" + ex.Message);
+                }
                 finally
                 {
                     if (shouldShowOverlay)

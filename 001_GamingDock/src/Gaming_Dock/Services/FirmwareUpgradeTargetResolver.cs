@@ -15,7 +15,7 @@ internal static class FirmwareUpgradeTargetResolver
         for (var i = 0; i < monitors.Length; i++)
         {
             var monitor = monitors[i];
-            if (!string.Equals(NormalizeMonitorId(monitor.id), NormalizeMonitorId(currentId), StringComparison.OrdinalIgnoreCase))
+            if (currentId.Length == 0 || !string.Equals(NormalizeMonitorId(monitor.id), NormalizeMonitorId(currentId), StringComparison.OrdinalIgnoreCase))
             {
                 continue;
             }

@@ -54,7 +54,9 @@ internal static class RennoviaFirmwareTargetMatcher
                 continue;
             }
 
-            if (normalizedDevice.Contains(normalizedSourceName, StringComparison.OrdinalIgnoreCase))
+            // 紧跟数字的不算：DISPLAY1 不是 DISPLAY10
+            var at = normalizedDevice.IndexOf(normalizedSourceName, StringComparison.OrdinalIgnoreCase);
+            if (at >= 0 && (at + normalizedSourceName.Length == normalizedDevice.Length || !char.IsDigit(normalizedDevice[at + normalizedSourceName.Length])))
             {
                 return i;
             }

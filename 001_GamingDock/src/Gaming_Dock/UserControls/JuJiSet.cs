@@ -148,7 +148,7 @@ public class JuJiSet : UserControl
 		GartetroSdk.ResultMessage(await _vcpDebouncer.SetValueAsync(monitorId, 149, value));
 	}
 
-	private async void RefreshMonitorStatus()
+	private async Task RefreshMonitorStatus()
 	{
 		try
 		{
@@ -240,7 +240,7 @@ public class JuJiSet : UserControl
 
 	public async Task RefreshFromDeviceAsync()
 	{
-		RefreshMonitorStatus();
+		await RefreshMonitorStatus();
 		await Task.Delay(300);
 	}
 

@@ -92,6 +92,7 @@ namespace MilaZa.Core
             if (!_isVisible)
             {
                 _isVisible = true;
+                jishu = 0;
                 InitializeGraphics();
 
                 SaveDesktopBackground();
@@ -119,6 +120,7 @@ namespace MilaZa.Core
         public void ResetHideTimer()
         {
             if (!_isVisible) return;
+            jishu = 0;
             _hideTimer.Stop();
             _hideTimer.Start();
         }
@@ -206,6 +208,7 @@ namespace MilaZa.Core
                 IntPtr desktopDc = GetDC(desktopWindow);
 
                 // 保存提示框区域的背景
+                _savedBackground?.Dispose();
                 _savedBackground = new Bitmap(200, 100);
                 using (var gfxSaved = Graphics.FromImage(_savedBackground))
                 {
@@ -313,6 +316,9 @@ namespace MilaZa.Core
 
         public void Dispose()
         {
+            _hideTimer.Stop();
+            _hideTimer.Dispose();
+            _savedBackground?.Dispose();
             DisposeResources();
         }
 

@@ -135,7 +135,7 @@ namespace MilaZa.Core
                     lock (_smoothLock)
                     {
                         if (!_currentValues.ContainsKey(code))
-                            _currentValues[code] = targetValue;
+                            _currentValues[code] = GartetroSdk.GetVcpValue(_monitorId, code);
 
                         current = _currentValues[code];
                         target = _targetValues[code];
@@ -306,6 +306,9 @@ namespace MilaZa.Core
         private DateTime? _sleepTargetTime;
         private DateTime? _shutdownTargetTime;
 
+        // 上一次检查的时刻：定时关机在两次检查之间越过目标时刻即执行
+        private DateTime _lastTick;
+
         /// <summary>
         /// 休眠剩余时间
         /// </summary>
@@ -356,6 +359,7 @@ namespace MilaZa.Core
             }
 
             var now = DateTime.Now;
+            _lastTick = now;
 
             // ==============================
             // 生成倒计时目标时间
@@ -391,6 +395,8 @@ namespace MilaZa.Core
         private void TimerTick(object sender, EventArgs e)
         {
             var now = DateTime.Now;
+            var last = _lastTick;
+            _lastTick = now;
 
             if (!_config.Enabled) return;
 
@@ -432,7 +438,7 @@ namespace MilaZa.Core
                     .AddHours(_config.ShutdownHour)
                     .AddMinutes(_config.ShutdownMinute);
 
-                if (now >= target && now < target.AddSeconds(1))
+                if (now >= target && last < target)
                 {
                     Shutdown();
                 }
@@ -688,8 +694,9 @@ namespace MilaZa.Core
                 }
                 catch (Exception ex)
                 {
-                    // 输出文件写入失败原因
+                    // 输出文件写入失败原因，交给调用方提示“导出失败”
                     Console.WriteLine($"Export failed: {ex.Message}");
+                    throw;
                 }
             }
         }
@@ -958,7 +965,7 @@ namespace MilaZa.Core
 
             if (forceClose)
             {
-                arguments += " /h";
+                arguments += " /f";
             }
 
             ExecuteShutdownCommand(arguments);

@@ -731,7 +731,7 @@ namespace MilaZa.Core
                 PublicEnum.ResponseTimeStatus result = (PublicEnum.ResponseTimeStatus)Enum.Parse(typeof(PublicEnum.ResponseTimeStatus), value, true);
                 if (result.ToString() == "自定义")
                 {
-                    var realValue = ConvertHelper.ToInt(value, 0);
+                    var realValue = GetVcpValue(monitorId, 30);   // 自定义时间保持显示器上的值
                     if (realValue < 0 || realValue > 30)
                     {
                         throw new ArgumentOutOfRangeException(nameof(value));
@@ -1012,7 +1012,9 @@ namespace MilaZa.Core
             var resolutions = ParseDisplayResolutions(PtrToStringAndFree(HkcMonitorGetDisplayResolutions(monitorId)));
             lock (_resolutionCacheLock)
             {
-                _resolutionCache[monitorId] = resolutions.ToArray();
+                // 读取失败（空列表）不缓存，下次重新读
+                if (resolutions.Length > 0)
+                    _resolutionCache[monitorId] = resolutions.ToArray();
             }
             return resolutions;
         }

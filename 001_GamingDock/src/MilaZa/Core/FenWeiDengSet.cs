@@ -326,7 +326,7 @@ namespace MilaZa.UserControls
 
         private int GetFirstSupportedLightMode()
         {
-            return _lightModeMapping.Keys.FirstOrDefault(IsSupportedLightMode);
+            return _lightModeMapping.Keys.Where(IsSupportedLightMode).DefaultIfEmpty(DefaultLightMode).First();
         }
 
         private bool IsSupportedLightMode(int value)

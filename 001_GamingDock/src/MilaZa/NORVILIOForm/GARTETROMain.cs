@@ -133,11 +133,11 @@ namespace MilaZa
             label1.Text = modelstatus;
             if (modelstatus == "标准模式")
             {
-                tiButton2.IsSelectesd = true;
-
                 modeVcp = 1;
 
                 ResetAllModeUI();
+
+                tiButton2.IsSelectesd = true;
             }
 
             if (modelstatus == "FPS模式")
@@ -423,7 +423,7 @@ namespace MilaZa
                     SendMessage(Handle, 0xA1, 0x2, 0);
                 }
             };
-            // 加载设备图标
+            // 加载设备图标（图片用从头读起、不再关闭的流：GDI+ 要求流在图片存续期间保持打开）
             var assembly = System.Reflection.Assembly.GetExecutingAssembly();
             Image image11, image22, image33, image44, image55;
 
@@ -433,7 +433,7 @@ namespace MilaZa
             using (var ms1 = new MemoryStream())
             {
                 stream1.CopyTo(ms1);
-                image11 = Image.FromStream(ms1);
+                image11 = Image.FromStream(new MemoryStream(ms1.ToArray()));
             }
 
             // 键盘图标
@@ -442,7 +442,7 @@ namespace MilaZa
             using (var ms2 = new MemoryStream())
             {
                 stream2.CopyTo(ms2);
-                image22 = Image.FromStream(ms2);
+                image22 = Image.FromStream(new MemoryStream(ms2.ToArray()));
             }
 
             // 鼠标图标
@@ -450,7 +450,7 @@ namespace MilaZa
             using (var ms3 = new MemoryStream())
             {
                 stream3.CopyTo(ms3);
-                image33 = Image.FromStream(ms3);
+                image33 = Image.FromStream(new MemoryStream(ms3.ToArray()));
             }
 
             // 耳机图标
@@ -458,7 +458,7 @@ namespace MilaZa
             using (var ms4 = new MemoryStream())
             {
                 stream4.CopyTo(ms4);
-                image44 = Image.FromStream(ms4);
+                image44 = Image.FromStream(new MemoryStream(ms4.ToArray()));
             }
 
             // 手柄图标
@@ -466,7 +466,7 @@ namespace MilaZa
             using (var ms5 = new MemoryStream())
             {
                 stream5.CopyTo(ms5);
-                image55 = Image.FromStream(ms5);
+                image55 = Image.FromStream(new MemoryStream(ms5.ToArray()));
             }
 
             // 显示器按钮

@@ -253,7 +253,7 @@ namespace MilaZa.UserControls
                     SetColorUI(colorVal);
                     RememberCrosshair(crosshairVal);
                     RememberColor(colorVal);
-                    Task.Run(() => GartetroSdk.ResultMessage(GartetroSdk.SetVcpValue(monitorId, VCPCode.Crosshair, crosshairVal), ""));
+                    await Task.Run(() => GartetroSdk.ResultMessage(GartetroSdk.SetVcpValue(monitorId, VCPCode.Crosshair, crosshairVal), ""));
                 }
                 else
                 {

@@ -167,7 +167,7 @@ namespace MilaZa
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new Action(() => SetUiResetting(resetting)));
+                BeginInvoke(new Action(() => SetUiResettingBack(resetting)));
                 return;
             }
 
@@ -222,7 +222,7 @@ namespace MilaZa
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new Action(() => SetUiResetting(resetting)));
+                BeginInvoke(new Action(() => SetUiResetting2(resetting)));
                 return;
             }
             // 未开始却误调「恢复」：直接忽略（保险）
@@ -464,6 +464,15 @@ namespace MilaZa
             {
                 var odText = UnifiedMappingHelper.GetKey("ODTimeModel", status.OD);
                 reComboBox3.SelectedText = odText;
+                // 先收起、回原位，自定义时再下移：每次刷新都从原位算起
+                gradientSlider9.Visible = false;
+                label34.Visible = false;
+                pictureBox12.Location = new Point(16, 181);
+                pictureBox13.Location = new Point(16, 248);
+                label23.Location = new Point(43, 182);
+                label24.Location = new Point(43, 249);
+                reComboBox4.Location = new Point(164, 173);
+                reComboBox5.Location = new Point(164, 237);
                 if (odText == "自定义")
                 {
                     gradientSlider9.Visible = true;

@@ -104,7 +104,7 @@ namespace RENNOVIA
         {
             int retryCnt = 0;
             int i = 0;
-            byte cks = 0;
+            int cks = 0;
             byte[] writeCmds = new byte[35];
             writeCmds[0] = 0xCC;
             writeCmds[1] = 0x20;
@@ -135,19 +135,19 @@ namespace RENNOVIA
             return false;
         }
 
-        public static byte DDC_ReadChkSum()
+        public static int DDC_ReadChkSum()
         {
             byte[] data = DDC_Read(new byte[2] { 0xCC, 0x8E }, 5, 1000);
             if (data == null)
             {
-                return 0;
+                return -1;
             }
 
             if ((data[1] & ~_BIT7) == 0x02)
             {
                 return data[2];
             }
-            return 0;
+            return -1;
 
         }
 

@@ -278,7 +278,7 @@ namespace JallaRo
 
         public void RunIspAsycn(string filePath)
         {
-            if (_IsRunISP)
+            if (_IsRunISP || IsBusy)
             {
                 ShowMessage(4, "Another Isp Task Already Running");
                 return;
@@ -314,9 +314,11 @@ namespace JallaRo
 
         private void BackgroundWorker_IspTask_CompletedHandler(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                SetISPStatus(false);
             if (_IspTaskCompletedHandler != null)
             {
-                _IspTaskCompletedHandler((bool)e.Result, "");
+                _IspTaskCompletedHandler(e.Error == null && (bool)e.Result, e.Error == null ? "" : e.Error.Message);
             }
         }
 
@@ -717,7 +719,7 @@ namespace JallaRo
                 uint crc1 = 0, crc2 = 0;
                 int imgOneCheckSum = 0;
                 for (int i = 0; i < 21; i++)
-                    crc1 += imgOneInfo[255].data[4064 + i];
+                    crc1 += imgOneInfo.Count > 255 ? imgOneInfo[255].data[4064 + i] : 0xFFu;
 
                 for (int i = 0; i < 4; i++)
                 {
@@ -754,6 +756,8 @@ namespace JallaRo
             int PKT_LEN = 0;
             int pktDelayTime = 0;
             AdjustPacketParam(defaultPktLen, ref PKT_LEN, 10000, ref pktDelayTime);
+            if (!_IsRunISP)
+                return false;   // 调整失败时 AdjustPacketParam 已结束烧录状态
 
             recvSize = 0;
             updateCount = 0;
@@ -777,7 +781,7 @@ namespace JallaRo
                 ImageNoCompare = false;
                 FlashSectorInfo fs = flashSectorInfo[idx];
 
-                if (fastISPEn)
+                if (fastISPEn && idx < imgOneInfo.Count)
                 {
                     FlashSectorInfo fs1 = imgOneInfo[idx];
 
@@ -1091,7 +1095,8 @@ namespace JallaRo
                 ShowMessage(3, "Exception: " + ex.Message);
                 ((GraphicCardI2CCtrl)_simI2cCtrl).ReCreateGraphicCardCtrl();
                 defaultPktLen = 10;
-                AdjustPacketParam(defaultPktLen, ref tmpDefaultPktLen, 10000, ref pktDelayTime, true);
+                if (!bOnlyAdjustDelaytime)
+                    AdjustPacketParam(defaultPktLen, ref PktLen, 10000, ref pktDelayTime, true);
             }
 
         }
@@ -1566,7 +1571,7 @@ namespace JallaRo
                 return null;
             }
 
-            using (BinaryReader b = new BinaryReader(File.Open(filepath, FileMode.Open)))
+            using (BinaryReader b = new BinaryReader(File.OpenRead(filepath)))
             {
                 updateData = b.ReadBytes((int)b.BaseStream.Length);
             }
@@ -1581,7 +1586,7 @@ namespace JallaRo
                 data = updateData[index];
                 checkSum += data;
                 if (data != 0xff)
-                    fileLen = index;
+                    fileLen = index + 1;
 
             }
 

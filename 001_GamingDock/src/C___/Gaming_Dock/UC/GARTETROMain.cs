@@ -582,11 +582,14 @@ public partial class GARTETROMain : Form, IMessageFilter
 				reComboBox4.SelectedText = ((values.Hdr == 0) ? UnifiedMappingHelper.GetKey("HDRModel", 4) : UnifiedMappingHelper.GetKey("HDRModel", values.Hdr));
 				reComboBox5.SelectedText = ((values.Dic == 0 || values.Dic == 2809) ? UnifiedMappingHelper.GetKey("DICModel", 2) : UnifiedMappingHelper.GetKey("DICModel", values.Dic));
 			});
-			_isInitializing = false;
 		}
 		catch (Exception ex)
 		{
 			UiDialogHelper.ShowMessage(this, "刷新显示器状态失败：" + ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.None);
+		}
+		finally
+		{
+			_isInitializing = false;
 		}
 	}
 }

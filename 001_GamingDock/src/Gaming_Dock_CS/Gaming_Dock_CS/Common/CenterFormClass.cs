@@ -41,6 +41,11 @@ namespace MilaZa.Core
                     overlay = new LoadingOverlay();
                     overlay.Owner = parent;
                     LoadingOverlays[parent] = overlay;
+                    // 遮罩释放后重建时，先摘掉上一次挂的处理程序
+                    parent.FormClosed -= Parent_FormClosed;
+                    parent.Move -= Parent_BoundsChanged;
+                    parent.Resize -= Parent_BoundsChanged;
+                    parent.VisibleChanged -= Parent_BoundsChanged;
                     parent.FormClosed += Parent_FormClosed;
                     parent.Move += Parent_BoundsChanged;
                     parent.Resize += Parent_BoundsChanged;

@@ -92,6 +92,7 @@ namespace MilaZa.UserControls
                     }
                 }
                 Parent.Controls.Remove(this);
+                Dispose();
                 return;
             }
             MessageBox.Show("至少保留一个应用程序！");

@@ -140,7 +140,7 @@ namespace MilaZa
 
                         // 2️⃣ 查找显示器能力中的对应能力
                         var capability = ability.Vcps.FirstOrDefault(v => v.Code == vcpCode);
-                        if (capability == null || capability.Options.Count == 0)
+                        if (capability == null || capability.Options == null || capability.Options.Count == 0)
                         {
                             rb.Visible = false;
                             continue;
@@ -888,7 +888,7 @@ namespace MilaZa
                         bool shouldBeLighted = mode.Code == code;
                         if (lbl.IsLighted != shouldBeLighted)
                         {
-                            if (mode.Code >= 0x12 && mode.Code <= 0x14)
+                            if (shouldBeLighted && mode.Code >= 0x12 && mode.Code <= 0x14)
                             {
                                 modelIndex = mode.Code - 0x11;
                                 LogHelper.Info("自定义模式记录" + modelIndex.ToString());

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Runtime;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace WinISP.BaseClass
 {
@@ -135,8 +136,10 @@ namespace WinISP.BaseClass
             CreateGraphicsCardCtrl();
         }
 
+        static int _instanceCount = 0;
         public GraphicCardI2CCtrl()
         {
+            Interlocked.Increment(ref _instanceCount);
             if (_IsInit == false)
             {
                 CreateGraphicsCardCtrl();
@@ -145,7 +148,8 @@ namespace WinISP.BaseClass
 
         ~GraphicCardI2CCtrl()
         {
-            FreeGraphicsCardCtrl();
+            if (Interlocked.Decrement(ref _instanceCount) == 0)
+                FreeGraphicsCardCtrl();
         }
 
         public enum GPUTypes
@@ -159,6 +163,7 @@ namespace WinISP.BaseClass
         static IntPtr pGraphicCardCtrl;
         public GraphicCardI2CCtrl(GPUTypes type)
         {
+            Interlocked.Increment(ref _instanceCount);
             switch (type)
             {
                 default:
@@ -250,7 +255,7 @@ namespace WinISP.BaseClass
             uint recvLen = (uint)data.Length;
 
             {
-                return DDCRead(pGraphicCardCtrl, wrCmds[0], (uint)recvLen, data);
+                return DDCRead(pGraphicCardCtrl, wrCmds == null ? (byte)0x6F : wrCmds[0], (uint)recvLen, data);
             }
         }
 

@@ -32,7 +32,7 @@ namespace RENNOVIA
             {
                 long cpuPerfomanceCnt = 0;
                 QueryPerformanceFrequency(ref cpuPerfomanceCnt);
-                _baseCnt = cpuPerfomanceCnt / 1000000;
+                _baseCnt = cpuPerfomanceCnt / 1000000.0;
             }
 
             QueryPerformanceCounter(ref _cpuCnt);

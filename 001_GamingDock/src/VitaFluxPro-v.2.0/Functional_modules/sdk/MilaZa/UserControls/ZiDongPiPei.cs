@@ -347,9 +347,11 @@ namespace MilaZa.UserControls
 
 
 
-            if (applist.GroupBy(item => NormalizeAppIdentity(item.appname)).Where(group => !string.IsNullOrWhiteSpace(group.Key) && group.Count() > 1).ToList().Count > 0)
+            // 关闭时照常保存（重复的应用程序到开启时再拦）
+            if (openstatus && applist.GroupBy(item => NormalizeAppIdentity(item.appname)).Where(group => !string.IsNullOrWhiteSpace(group.Key) && group.Count() > 1).ToList().Count > 0)
             {
                 MessageBox.Show("存在重复的应用程序，请检查后重新保存！");
+                openClose1.IsOpen = false;
                 return;
             }
             model.applist = applist;
