@@ -8,7 +8,7 @@ namespace MilaZa.Models;
 /// </summary>
 public class HotkeyItem
 {
-    // 快捷键命令：主窗体按它刷新快捷键涉及的页面（GARTETROMain.2.cs）
+    // 快捷键命令：主窗体按它刷新快捷键涉及的页面（GARTETROMain.Events.cs）
     public string Command { get; set; }
     // 快捷键页上显示的名称
     public string Name { get; set; }
