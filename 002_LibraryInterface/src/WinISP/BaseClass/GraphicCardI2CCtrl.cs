@@ -109,7 +109,7 @@ namespace WinISP.BaseClass
             try
             {
                 pGraphicCardCtrl = CreateGraphicCardCtrl();
-                if (pGraphicCardCtrl != (IntPtr)0)
+                if (pGraphicCardCtrl != IntPtr.Zero)
                 {
                     _IsInit = true;
                 }
@@ -126,7 +126,7 @@ namespace WinISP.BaseClass
                 gch.Free();
             }
             DisposeGraphicCardCtrl();
-            pGraphicCardCtrl = (IntPtr)0;
+            pGraphicCardCtrl = IntPtr.Zero;
             _IsInit = false;
         }
 
@@ -255,7 +255,7 @@ namespace WinISP.BaseClass
             uint recvLen = (uint)data.Length;
 
             {
-                return DDCRead(pGraphicCardCtrl, wrCmds == null ? (byte)0x6F : wrCmds[0], (uint)recvLen, data);
+                return DDCRead(pGraphicCardCtrl, wrCmds == null ? (byte)0x6F : wrCmds[0], recvLen, data);
             }
         }
 
