@@ -36,7 +36,7 @@ namespace RENNOVIA
             }
 
             QueryPerformanceCounter(ref _cpuCnt);
-            _dlyCnt = _cpuCnt + (long)((double)_baseCnt * (double)us);
+            _dlyCnt = _cpuCnt + (long)(_baseCnt * us);
             do
             {
                 QueryPerformanceCounter(ref _cpuCnt);
