@@ -22,7 +22,7 @@ namespace RENNOVIA
 
         public static bool DDC_Write(byte[] data)
         {
-            byte length = (byte)(data.Length | 0x80);
+            byte length = (byte)(data.Length | _BIT7);
             byte checkSum = 0;
 
             byte[] writeCmds = new byte[data.Length + 4];
@@ -37,8 +37,7 @@ namespace RENNOVIA
             }
             writeCmds[writeCmds.Length - 1] = checkSum;
 
-            bool result = false;
-            result = _i2cCtrl.WriteData(writeCmds);
+            bool result = _i2cCtrl.WriteData(writeCmds);
 
             string strMessage = "";
             for (int i = 3; i < writeCmds.Length; i++)
@@ -165,9 +164,9 @@ namespace RENNOVIA
                     if (((slaveAddrIndex1 + 1) < ddc.Length) && (ddc[slaveAddrIndex1 + 1] > 0x80))
                     {
                         lengthIndex1 = slaveAddrIndex1 + 1;
-                        if (((lengthIndex1 + (ddc[slaveAddrIndex1 + 1] & (~0x80)) + 1) < ddc.Length))
+                        if (((lengthIndex1 + (ddc[slaveAddrIndex1 + 1] & ~_BIT7) + 1) < ddc.Length))
                         {
-                            checkSumIndex1 = lengthIndex1 + (ddc[slaveAddrIndex1 + 1] & (~0x80)) + 1;
+                            checkSumIndex1 = lengthIndex1 + (ddc[slaveAddrIndex1 + 1] & ~_BIT7) + 1;
                             break;
                         }
                     }
