@@ -68,7 +68,7 @@ namespace JallaRo
             {
                 int sum = 0;
                 for (int i = 0; i < _flashSectorSize; i++)
-                    sum += (int)data[i];
+                    sum += data[i];
 
                 return sum & 0xFFFF;
             }
@@ -199,7 +199,6 @@ namespace JallaRo
         {
             if (!_simI2cCtrl.Init())
                 return null;
-            List<string> monitorList = new List<string>();
 
             //get connector type
             if (((GraphicCardI2CCtrl)_simI2cCtrl).GetConnectedPortType == WinISP.BaseClass.GraphicCardI2CCtrl.PortTypes.HDMI)
@@ -1175,7 +1174,6 @@ namespace JallaRo
             {
                 byte[] fwVersion = new Byte[5];
                 Array.Copy(buffer, 2, fwVersion, 0, 5);
-                string str = System.Text.ASCIIEncoding.Default.GetString(fwVersion);
 
                 if ((fwVersion[1] == '.') && (fwVersion[3] == '.'))
                 {
@@ -1444,7 +1442,7 @@ namespace JallaRo
             recvSize = 0;
             if (buffer != null)
             {
-                recvSize = (int)(buffer[2] + (buffer[3] << 8) + (buffer[4] << 16) + (buffer[5] << 24));
+                recvSize = buffer[2] + (buffer[3] << 8) + (buffer[4] << 16) + (buffer[5] << 24);
             }
         }
 
@@ -1469,8 +1467,8 @@ namespace JallaRo
             pktCnt = 0;
             if (buffer != null)
             {
-                checkSum = ((int)buffer[2]) + (((int)buffer[3]) << 8);
-                pktCnt = ((int)buffer[4]) + (((int)buffer[5]) << 8) + (((int)buffer[6]) << 16) + (((int)buffer[7]) << 24);
+                checkSum = buffer[2] + (buffer[3] << 8);
+                pktCnt = buffer[4] + (buffer[5] << 8) + (buffer[6] << 16) + (buffer[7] << 24);
             }
         }
 
@@ -1481,7 +1479,7 @@ namespace JallaRo
             status = 0;
             if (buffer != null)
             {
-                status = ((int)buffer[2]);
+                status = buffer[2];
             }
         }
 
@@ -1491,7 +1489,7 @@ namespace JallaRo
             byte[] buffer = RENNOVIADebugCmd.DDC_Read(cmdRead, 4, 500);
             if (buffer != null)
             {
-                checkSum = ((int)buffer[2]) + (((int)buffer[3]) << 8);
+                checkSum = buffer[2] + (buffer[3] << 8);
             }
         }
 
@@ -1510,7 +1508,7 @@ namespace JallaRo
             imgNum = 0;
             if (buffer != null)
             {
-                imgNum = ((int)buffer[2]);
+                imgNum = buffer[2];
             }
         }
 
