@@ -111,7 +111,7 @@ namespace JallaRo
         private struct Graphic_Card_ISP_Bin_Info
         {
             public uint u32Magic;
-            public ushort u8Revision;
+            public ushort u16Revision;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 12)]
             public string DateStr;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 9)]
@@ -899,10 +899,10 @@ namespace JallaRo
             }
 
 
-            ushort temp = 0;
+            ushort imageCheckSum = 0;
             for (int i = 0; i < fileData.Length; i++)
-                temp += fileData[i];
-            DDC_RunISP(temp);
+                imageCheckSum += fileData[i];
+            DDC_RunISP(imageCheckSum);
             WinIOLib.DelayMs(1000);
             SetProgressValue(100);
 
@@ -912,15 +912,15 @@ namespace JallaRo
             updateCount = 0;
             int status = 0;
 
-            int MAX = fileLen / 1024;
+            int fileSizeKB = fileLen / 1024;
             int retry_count = 120;
-            if (MAX <= 512)
+            if (fileSizeKB <= 512)
                 retry_count = 120;
-            else if (MAX <= 1024)
+            else if (fileSizeKB <= 1024)
                 retry_count = 240;
-            else if (MAX <= 2048)
+            else if (fileSizeKB <= 2048)
                 retry_count = 480;
-            else if (MAX <= 4096)
+            else if (fileSizeKB <= 4096)
                 retry_count = 960;
             else
                 System.Diagnostics.Debug.WriteLine("retry_count parameter too big");
@@ -1354,13 +1354,13 @@ namespace JallaRo
         {
 
             byte[] cmdRead = { 0xCC, 0xA9 };
-            byte cmdWrite = 0;
+            byte flag = 0;
             byte[] buffer = RENNOVIADebugCmd.DDC_Read(cmdRead, 3, 1000);
             if (buffer != null)
             {
-                cmdWrite = buffer[2];
+                flag = buffer[2];
             }
-            return cmdWrite;
+            return flag;
         }
 
 
@@ -1391,13 +1391,13 @@ namespace JallaRo
         {
 
             byte[] cmdRead = { 0xCC, 0x89, 0x00 };
-            byte cmdWrite = 0;
+            byte flag = 0;
             byte[] buffer = RENNOVIADebugCmd.DDC_Read(cmdRead, 3, 1000);
             if (buffer != null)
             {
-                cmdWrite = buffer[2];
+                flag = buffer[2];
             }
-            return cmdWrite;
+            return flag;
         }
 
         public void DDC2CI_SetR2Reset51Flag(byte en)
@@ -1591,19 +1591,19 @@ namespace JallaRo
             if ((fileLen & 0xfff) > 0)
                 fileLen = (fileLen + 4096) & 0xFFF000;
 
-            byte[] updateData1 = new byte[fileLen];
+            byte[] paddedData = new byte[fileLen];
 
-            for (int i = 0; i < updateData1.Length; i++)
-                updateData1[i] = 0xff;
+            for (int i = 0; i < paddedData.Length; i++)
+                paddedData[i] = 0xff;
             int len = updateData.Length;
-            if (updateData1.Length < updateData.Length)
+            if (paddedData.Length < updateData.Length)
             {
-                len = updateData1.Length;
-                ShowMessage(4, "rd len : " + updateData.Length.ToString() + ", wr len" + updateData1.Length.ToString());
+                len = paddedData.Length;
+                ShowMessage(4, "rd len : " + updateData.Length.ToString() + ", wr len" + paddedData.Length.ToString());
             }
 
-            Array.Copy(updateData, updateData1, len);
-            return updateData1;
+            Array.Copy(updateData, paddedData, len);
+            return paddedData;
         }
     }
 }
