@@ -27,7 +27,7 @@ namespace JallaRo
         const int _flashSectorSize = 4 * 1024;  //flash sector size
 
         byte _chipType;
-        const int WM_DEVICECHANGE = 537;
+        const int WM_DEVICECHANGE = 0x0219;
         const int DBT_DEVNODES_CHANGED = 0x0007;
         int _numberOfMonitors;
         int _lastNumOfMonitors;
@@ -147,7 +147,7 @@ namespace JallaRo
 
 
         uint _binInfoStartAddr = BIN_INFO_START_ADDR;
-        const uint BIN_INFO_START_ADDR = 267136;
+        const uint BIN_INFO_START_ADDR = 0x41380;
         const uint GC_ISP_BIN_INFO_MAGIC = 0x55AA789A;
         const ushort GC_ISP_REVISION = 1;
 
@@ -1589,7 +1589,7 @@ namespace JallaRo
             }
 
             if ((fileLen & 0xfff) > 0)
-                fileLen = (fileLen + 4096) & 0xFFF000;
+                fileLen = (fileLen + _flashSectorSize) & 0xFFF000;
 
             byte[] paddedData = new byte[fileLen];
 
