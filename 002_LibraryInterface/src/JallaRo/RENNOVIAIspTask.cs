@@ -27,7 +27,7 @@ namespace JallaRo
         const int _flashSectorSize = 4 * 1024;  //flash sector size
 
         byte _chipType;
-        const int WM_DEVICECHANGE = 537;
+        const int WM_DEVICECHANGE = 0x0219;
         const int DBT_DEVNODES_CHANGED = 0x0007;
         int _numberOfMonitors;
         int _lastNumOfMonitors;
@@ -68,7 +68,7 @@ namespace JallaRo
             {
                 int sum = 0;
                 for (int i = 0; i < _flashSectorSize; i++)
-                    sum += (int)data[i];
+                    sum += data[i];
 
                 return sum & 0xFFFF;
             }
@@ -111,7 +111,7 @@ namespace JallaRo
         private struct Graphic_Card_ISP_Bin_Info
         {
             public uint u32Magic;
-            public ushort u8Revision;
+            public ushort u16Revision;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 12)]
             public string DateStr;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 9)]
@@ -147,7 +147,7 @@ namespace JallaRo
 
 
         uint _binInfoStartAddr = BIN_INFO_START_ADDR;
-        const uint BIN_INFO_START_ADDR = 267136;
+        const uint BIN_INFO_START_ADDR = 0x41380;
         const uint GC_ISP_BIN_INFO_MAGIC = 0x55AA789A;
         const ushort GC_ISP_REVISION = 1;
 
@@ -199,7 +199,6 @@ namespace JallaRo
         {
             if (!_simI2cCtrl.Init())
                 return null;
-            List<string> monitorList = new List<string>();
 
             //get connector type
             if (((GraphicCardI2CCtrl)_simI2cCtrl).GetConnectedPortType == WinISP.BaseClass.GraphicCardI2CCtrl.PortTypes.HDMI)
@@ -900,10 +899,10 @@ namespace JallaRo
             }
 
 
-            ushort temp = 0;
+            ushort imageCheckSum = 0;
             for (int i = 0; i < fileData.Length; i++)
-                temp += fileData[i];
-            DDC_RunISP(temp);
+                imageCheckSum += fileData[i];
+            DDC_RunISP(imageCheckSum);
             WinIOLib.DelayMs(1000);
             SetProgressValue(100);
 
@@ -913,15 +912,15 @@ namespace JallaRo
             updateCount = 0;
             int status = 0;
 
-            int MAX = fileLen / 1024;
+            int fileSizeKB = fileLen / 1024;
             int retry_count = 120;
-            if (MAX <= 512)
+            if (fileSizeKB <= 512)
                 retry_count = 120;
-            else if (MAX <= 1024)
+            else if (fileSizeKB <= 1024)
                 retry_count = 240;
-            else if (MAX <= 2048)
+            else if (fileSizeKB <= 2048)
                 retry_count = 480;
-            else if (MAX <= 4096)
+            else if (fileSizeKB <= 4096)
                 retry_count = 960;
             else
                 System.Diagnostics.Debug.WriteLine("retry_count parameter too big");
@@ -1175,7 +1174,6 @@ namespace JallaRo
             {
                 byte[] fwVersion = new Byte[5];
                 Array.Copy(buffer, 2, fwVersion, 0, 5);
-                string str = System.Text.ASCIIEncoding.Default.GetString(fwVersion);
 
                 if ((fwVersion[1] == '.') && (fwVersion[3] == '.'))
                 {
@@ -1356,13 +1354,13 @@ namespace JallaRo
         {
 
             byte[] cmdRead = { 0xCC, 0xA9 };
-            byte cmdWrite = 0;
+            byte flag = 0;
             byte[] buffer = RENNOVIADebugCmd.DDC_Read(cmdRead, 3, 1000);
             if (buffer != null)
             {
-                cmdWrite = buffer[2];
+                flag = buffer[2];
             }
-            return cmdWrite;
+            return flag;
         }
 
 
@@ -1393,13 +1391,13 @@ namespace JallaRo
         {
 
             byte[] cmdRead = { 0xCC, 0x89, 0x00 };
-            byte cmdWrite = 0;
+            byte flag = 0;
             byte[] buffer = RENNOVIADebugCmd.DDC_Read(cmdRead, 3, 1000);
             if (buffer != null)
             {
-                cmdWrite = buffer[2];
+                flag = buffer[2];
             }
-            return cmdWrite;
+            return flag;
         }
 
         public void DDC2CI_SetR2Reset51Flag(byte en)
@@ -1444,7 +1442,7 @@ namespace JallaRo
             recvSize = 0;
             if (buffer != null)
             {
-                recvSize = (int)(buffer[2] + (buffer[3] << 8) + (buffer[4] << 16) + (buffer[5] << 24));
+                recvSize = buffer[2] + (buffer[3] << 8) + (buffer[4] << 16) + (buffer[5] << 24);
             }
         }
 
@@ -1469,8 +1467,8 @@ namespace JallaRo
             pktCnt = 0;
             if (buffer != null)
             {
-                checkSum = ((int)buffer[2]) + (((int)buffer[3]) << 8);
-                pktCnt = ((int)buffer[4]) + (((int)buffer[5]) << 8) + (((int)buffer[6]) << 16) + (((int)buffer[7]) << 24);
+                checkSum = buffer[2] + (buffer[3] << 8);
+                pktCnt = buffer[4] + (buffer[5] << 8) + (buffer[6] << 16) + (buffer[7] << 24);
             }
         }
 
@@ -1481,7 +1479,7 @@ namespace JallaRo
             status = 0;
             if (buffer != null)
             {
-                status = ((int)buffer[2]);
+                status = buffer[2];
             }
         }
 
@@ -1491,7 +1489,7 @@ namespace JallaRo
             byte[] buffer = RENNOVIADebugCmd.DDC_Read(cmdRead, 4, 500);
             if (buffer != null)
             {
-                checkSum = ((int)buffer[2]) + (((int)buffer[3]) << 8);
+                checkSum = buffer[2] + (buffer[3] << 8);
             }
         }
 
@@ -1510,7 +1508,7 @@ namespace JallaRo
             imgNum = 0;
             if (buffer != null)
             {
-                imgNum = ((int)buffer[2]);
+                imgNum = buffer[2];
             }
         }
 
@@ -1591,21 +1589,21 @@ namespace JallaRo
             }
 
             if ((fileLen & 0xfff) > 0)
-                fileLen = (fileLen + 4096) & 0xFFF000;
+                fileLen = (fileLen + _flashSectorSize) & 0xFFF000;
 
-            byte[] updateData1 = new byte[fileLen];
+            byte[] paddedData = new byte[fileLen];
 
-            for (int i = 0; i < updateData1.Length; i++)
-                updateData1[i] = 0xff;
+            for (int i = 0; i < paddedData.Length; i++)
+                paddedData[i] = 0xff;
             int len = updateData.Length;
-            if (updateData1.Length < updateData.Length)
+            if (paddedData.Length < updateData.Length)
             {
-                len = updateData1.Length;
-                ShowMessage(4, "rd len : " + updateData.Length.ToString() + ", wr len" + updateData1.Length.ToString());
+                len = paddedData.Length;
+                ShowMessage(4, "rd len : " + updateData.Length.ToString() + ", wr len" + paddedData.Length.ToString());
             }
 
-            Array.Copy(updateData, updateData1, len);
-            return updateData1;
+            Array.Copy(updateData, paddedData, len);
+            return paddedData;
         }
     }
 }
