@@ -160,15 +160,14 @@ namespace MilaZa.UserControls
                 return;
             }
 
-            int itemSpacing = 7;
-            int totalWidth = visibleCrosshairs.Sum(ctrl => ctrl.Width) + itemSpacing * (visibleCrosshairs.Count - 1);
+            int totalWidth = visibleCrosshairs.Sum(ctrl => ctrl.Width) + CrosshairItemSpacing * (visibleCrosshairs.Count - 1);
             int startLeft = GetRightAlignedContentEdge() - totalWidth;
             int top = visibleCrosshairs[0].Top;
 
             foreach (var ctrl in visibleCrosshairs)
             {
                 ctrl.Location = new Point(startLeft, top);
-                startLeft += ctrl.Width + itemSpacing;
+                startLeft += ctrl.Width + CrosshairItemSpacing;
             }
         }
 
@@ -291,7 +290,7 @@ namespace MilaZa.UserControls
                     }
 
                     // 防抖关闭
-                    GartetroSdk.ResultMessage(await _vcpDebouncer.SetValueAsync(monitorId, VCPCode.Crosshair, 5), "");
+                    GartetroSdk.ResultMessage(await _vcpDebouncer.SetValueAsync(monitorId, VCPCode.Crosshair, CrosshairOffValue), "");
                 }
             }
             finally
@@ -469,7 +468,7 @@ namespace MilaZa.UserControls
             // 读取准星状态（0-5）
             int crosshairState = GartetroSdk.GetVcpValue(monitorId, VCPCode.Crosshair);
 
-            if (crosshairState != 5 && crosshairState != -1)
+            if (crosshairState != CrosshairOffValue && crosshairState != -1)
             {
                 //显示器已经开启准星
                 openClose1.IsOpen = true;
@@ -685,14 +684,14 @@ namespace MilaZa.UserControls
 
             int size = 40;
             var filteredOptions = colorOption.Options.Where(val => colorMap.ContainsKey(val)).ToList();
-            bool hasAuto = filteredOptions.Contains(8);
+            bool hasAuto = filteredOptions.Contains(AutoColorValue);
             int standardCount = hasAuto ? filteredOptions.Count - 1 : filteredOptions.Count;
             int totalContentSlots = standardCount + (hasAuto ? 1 : 0);
             int totalGaps = Math.Max(0, totalContentSlots - 1);
 
             int baseContentWidth = standardCount * size + (hasAuto ? 94 : 0);
             int remainingSpace = Math.Max(0, panelColors.Width - baseContentWidth);
-            int spacing = totalGaps > 0 ? Math.Max(0, Math.Min(8, remainingSpace / totalGaps)) : 0;
+            int spacing = totalGaps > 0 ? Math.Max(ColorRowMinSpacing, Math.Min(ColorRowItemSpacing, remainingSpace / totalGaps)) : 0;
 
             int actualContentWidth = baseContentWidth + (totalGaps * spacing);
             panelColors.Left = GetRightAlignedContentEdge() - panelColors.Width;
@@ -704,21 +703,21 @@ namespace MilaZa.UserControls
                 {
                     Name = "autoButton",
                     Width = 94,
-                    Height = 39,
+                    Height = ColorRowItemHeight,
                     LabelText = "自动选择",
                     Font = reButton1.Font,
                     BackColor = Color.FromArgb(45, 45, 45),// 深灰色
                     ForeColor = Color.Gray,
                     Cursor = Cursors.Hand,
                     Left = left,
-                    Top = 1
+                    Top = ColorRowVisualOffset
                 };
                 reBack.Click += reButton1_Click;
                 panelColors.Controls.Add(reBack);
                 left += reBack.Width + spacing;
 
                 // 从常规列表中移除8，避免后面普通循环再次生成和自动按钮功能重复的色块
-                filteredOptions.Remove(8);
+                filteredOptions.Remove(AutoColorValue);
             }
 
             foreach (var val in filteredOptions)
@@ -726,12 +725,12 @@ namespace MilaZa.UserControls
                 var lbl = new ZhunXingSelexted
                 {
                     Width = size,
-                    Height = 39,                  // 预先设背景色
+                    Height = ColorRowItemHeight,                  // 预先设背景色
                     ReBackColor = colorMap[val],
                     Cursor = Cursors.Hand,
                     Tag = val, // value
                     Left = left,
-                    Top = 1
+                    Top = ColorRowVisualOffset
                 };
                 lbl.Click += ColorLabel_Click;
                 panelColors.Controls.Add(lbl);
@@ -866,7 +865,7 @@ namespace MilaZa.UserControls
                 return rememberedValue;
             }
 
-            int defaultValue = IsSupportedColor(AutoColorValue) ? 8 : GetFirstSupportedColor();
+            int defaultValue = IsSupportedColor(AutoColorValue) ? AutoColorValue : GetFirstSupportedColor();
             RememberColor(defaultValue);
             return defaultValue;
         }
@@ -917,7 +916,7 @@ namespace MilaZa.UserControls
 
         private void RememberCrosshair(int value)
         {
-            if (value == 0 || value == 5)
+            if (value == 0 || value == CrosshairOffValue)
             {
                 return;
             }
