@@ -284,7 +284,7 @@ namespace MilaZa.UserControls
         }
 
         /// <summary>
-        /// SoftwareSettingForm调用的统一刷新方法。
+        /// 页头切换到本页和主窗体刷新时调用的统一刷新方法。
         /// 计时器和秒表是同步执行,无需等待。
         /// </summary>
         public Task RefreshFromDeviceAsync()

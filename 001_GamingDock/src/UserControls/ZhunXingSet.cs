@@ -616,7 +616,7 @@ namespace MilaZa.UserControls
                 .FirstOrDefault(b => b.Name == "autoButton");
             if (reB == null)
             {
-                reB = reButton1; // 兼容旧版，如果旧版reButton1还存在
+                reB = reButton1; // 没有生成自动选择按钮时，用设计器里（隐藏）的 reButton1
             }
             if (reB != null)
             {
@@ -779,7 +779,7 @@ namespace MilaZa.UserControls
             }
         }
 
-        // 5.字体加载
+        // 字体加载
         private void ApplyColorLabelFont()
         {
             var fc = FontManager.CreateRegular(label9.Font.Size / scale);
@@ -792,7 +792,7 @@ namespace MilaZa.UserControls
             }
         }
 
-        // 1. 抽取准星选择逻辑（供Label点击事件和外部调用）
+        // 准星选择逻辑（供Label点击事件和外部调用）
         private async void SelectCrosshair(int value)
         {
             SetCrosshairUI(value);
@@ -800,7 +800,7 @@ namespace MilaZa.UserControls
             GartetroSdk.ResultMessage(await _vcpDebouncer.SetValueAsync(monitorId, VCPCode.Crosshair, value), "");
         }
 
-        // 2. 抽取UI更新逻辑（同步更新最新值）
+        // UI更新逻辑（同步更新最新值）
         private void SetCrosshairUI(int value)
         {
             foreach (var ctrl in allSelections)
