@@ -41,12 +41,12 @@ namespace MilaZa.UserControls
                 Control[] controls = this.Parent.Controls.Find("ZhuoMianFenQuSet", true);
                 if (controls.Length == 0)
                 {
-                    ZhuoMianFenQuSet b = new ZhuoMianFenQuSet
+                    ZhuoMianFenQuSet zhuoMianFenQuSet = new ZhuoMianFenQuSet
                     {
                         Name = "ZhuoMianFenQuSet",
                         Location = new System.Drawing.Point(270, 198)
                     };
-                    this.Parent.Controls.Add(b);
+                    this.Parent.Controls.Add(zhuoMianFenQuSet);
                 }
                 else
                 {
@@ -71,12 +71,12 @@ namespace MilaZa.UserControls
                 Control[] controls = this.Parent.Controls.Find("PipSet", true);
                 if (controls.Length == 0)
                 {
-                    PipSet b = new PipSet
+                    PipSet pipSet = new PipSet
                     {
                         Name = "PipSet",
                         Location = new System.Drawing.Point(270, 198)
                     };
-                    this.Parent.Controls.Add(b);
+                    this.Parent.Controls.Add(pipSet);
                 }
                 else
                 {
@@ -126,12 +126,12 @@ namespace MilaZa.UserControls
                 Control[] controls = this.Parent.Controls.Find("KvmSet", true);
                 if (controls.Length == 0)
                 {
-                    KvmSet b = new KvmSet
+                    KvmSet kvmSet = new KvmSet
                     {
                         Name = "KvmSet",
                         Location = new System.Drawing.Point(270, 198)
                     };
-                    this.Parent.Controls.Add(b);
+                    this.Parent.Controls.Add(kvmSet);
                 }
                 else
                 {
