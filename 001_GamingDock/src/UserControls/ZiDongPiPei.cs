@@ -132,15 +132,15 @@ namespace MilaZa.UserControls
 
             foreach (var itemyingyongchengxu in yingyongchengxuButton)
             {
-                var j = itemyingyongchengxu as yingyongchengxu;
+                var app = itemyingyongchengxu as yingyongchengxu;
                 Applist list = new Applist();
-                list.appname = j.AppName;
-                list.appmatchname = AppAutoMatchResolver.BuildMatchName(j.AppName, j.AppDisplayName, j.AppPath);
-                list.appdisplayname = j.AppDisplayName;
-                list.apppath = j.AppPath;
-                list.moshiname = j.ModeName;
+                list.appname = app.AppName;
+                list.appmatchname = AppAutoMatchResolver.BuildMatchName(app.AppName, app.AppDisplayName, app.AppPath);
+                list.appdisplayname = app.AppDisplayName;
+                list.apppath = app.AppPath;
+                list.moshiname = app.ModeName;
 
-                switch (j.ModeName)
+                switch (app.ModeName)
                 {
                     case "标准模式": list.moshizhiling = 1; break;
 
@@ -206,7 +206,7 @@ namespace MilaZa.UserControls
 
                     case "用户模式三": list.moshizhiling = 20; break;
                     // 下拉框的名称来自 DisplayModel 映射（如 玩家模式1、Photography (P3-D65)），上面没有的按映射取值
-                    default: list.moshizhiling = (byte)Tools.UnifiedMappingHelper.GetValue("DisplayModel", j.ModeName); break;
+                    default: list.moshizhiling = (byte)Tools.UnifiedMappingHelper.GetValue("DisplayModel", app.ModeName); break;
 
 
                 }
@@ -263,15 +263,15 @@ namespace MilaZa.UserControls
 
             foreach (var itemyingyongchengxu in yingyongchengxuButton)
             {
-                var j = itemyingyongchengxu as yingyongchengxu;
+                var app = itemyingyongchengxu as yingyongchengxu;
                 Applist list = new Applist();
-                list.appname = j.AppName;
-                list.appmatchname = AppAutoMatchResolver.BuildMatchName(j.AppName, j.AppDisplayName, j.AppPath);
-                list.appdisplayname = j.AppDisplayName;
-                list.apppath = j.AppPath;
-                list.moshiname = j.ModeName;
+                list.appname = app.AppName;
+                list.appmatchname = AppAutoMatchResolver.BuildMatchName(app.AppName, app.AppDisplayName, app.AppPath);
+                list.appdisplayname = app.AppDisplayName;
+                list.apppath = app.AppPath;
+                list.moshiname = app.ModeName;
 
-                switch (j.ModeName)
+                switch (app.ModeName)
                 {
                     case "标准模式": list.moshizhiling = 1; break;
 
@@ -337,7 +337,7 @@ namespace MilaZa.UserControls
 
                     case "用户模式三": list.moshizhiling = 20; break;
                     // 下拉框的名称来自 DisplayModel 映射（如 玩家模式1、Photography (P3-D65)），上面没有的按映射取值
-                    default: list.moshizhiling = (byte)Tools.UnifiedMappingHelper.GetValue("DisplayModel", j.ModeName); break;
+                    default: list.moshizhiling = (byte)Tools.UnifiedMappingHelper.GetValue("DisplayModel", app.ModeName); break;
 
 
                 }
