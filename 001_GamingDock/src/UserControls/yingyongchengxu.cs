@@ -70,24 +70,24 @@ namespace MilaZa.UserControls
                 Visible = false;
                 List<Control> list = Parent.Controls.Find("yingyongchengxu", true).ToList();
                 list.Remove(this);
-                Control[] item = list.ToArray();
-                for (int i = 0; i < item.Length; i++)
+                Control[] rows = list.ToArray();
+                for (int i = 0; i < rows.Length; i++)
                 {
                     if (i == 0)
                     {
-                        item[i].Location = new Point(item[i].Location.X, 91);
+                        rows[i].Location = new Point(rows[i].Location.X, 91);
                     }
                     else
                     {
-                        item[i].Location = new Point(item[i].Location.X, i * 100 + item[0].Location.Y);
+                        rows[i].Location = new Point(rows[i].Location.X, i * 100 + rows[0].Location.Y);
                     }
-                    if (i == item.Length - 1)
+                    if (i == rows.Length - 1)
                     {
-                        item[i].Location = new Point(item[i].Location.X, i * 100 + item[0].Location.Y);
+                        rows[i].Location = new Point(rows[i].Location.X, i * 100 + rows[0].Location.Y);
                         AddAppButton addAppButton1 = Parent.Controls.Find("addAppButton1", true)[0] as AddAppButton;
-                        addAppButton1.Location = new Point(addAppButton1.Location.X, item.Length * 100 + item[0].Location.Y);
+                        addAppButton1.Location = new Point(addAppButton1.Location.X, rows.Length * 100 + rows[0].Location.Y);
                         AddAppButton addAppButton2 = Parent.Controls.Find("addAppButton2", true)[0] as AddAppButton;
-                        addAppButton2.Location = new Point(addAppButton2.Location.X, item.Length * 100 + item[0].Location.Y);
+                        addAppButton2.Location = new Point(addAppButton2.Location.X, rows.Length * 100 + rows[0].Location.Y);
                         Parent.Height = addAppButton1.Location.Y + addAppButton1.Height + 106;
                     }
                 }
