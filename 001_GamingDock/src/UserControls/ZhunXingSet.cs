@@ -699,7 +699,7 @@ namespace MilaZa.UserControls
 
             if (hasAuto)
             {
-                var reBack = new ReButton
+                var autoButton = new ReButton
                 {
                     Name = "autoButton",
                     Width = 94,
@@ -712,9 +712,9 @@ namespace MilaZa.UserControls
                     Left = left,
                     Top = ColorRowVisualOffset
                 };
-                reBack.Click += reButton1_Click;
-                panelColors.Controls.Add(reBack);
-                left += reBack.Width + spacing;
+                autoButton.Click += reButton1_Click;
+                panelColors.Controls.Add(autoButton);
+                left += autoButton.Width + spacing;
 
                 // 从常规列表中移除8，避免后面普通循环再次生成和自动按钮功能重复的色块
                 filteredOptions.Remove(AutoColorValue);
