@@ -44,7 +44,7 @@ namespace MilaZa.UserControls
         }
         private void addAppButton1_Click(object sender, EventArgs e)
         {
-            var yingyongchengxuButton = this.Controls.Find("yingyongchengxu", true);
+            var appRows = this.Controls.Find("yingyongchengxu", true);
             addcontrol();
         }
         private void GetAppList()
@@ -128,9 +128,9 @@ namespace MilaZa.UserControls
             }
             model.isstart = openClose1.IsOpen;
             List<Applist> applist = new List<Applist>();
-            var yingyongchengxuButton = this.Controls.Find("yingyongchengxu", true);
+            var appRows = this.Controls.Find("yingyongchengxu", true);
 
-            foreach (var itemyingyongchengxu in yingyongchengxuButton)
+            foreach (var itemyingyongchengxu in appRows)
             {
                 var app = itemyingyongchengxu as yingyongchengxu;
                 Applist list = new Applist();
@@ -259,9 +259,9 @@ namespace MilaZa.UserControls
             }
             model.isstart = openstatus;
             List<Applist> applist = new List<Applist>();
-            var yingyongchengxuButton = this.Controls.Find("yingyongchengxu", true);
+            var appRows = this.Controls.Find("yingyongchengxu", true);
 
-            foreach (var itemyingyongchengxu in yingyongchengxuButton)
+            foreach (var itemyingyongchengxu in appRows)
             {
                 var app = itemyingyongchengxu as yingyongchengxu;
                 Applist list = new Applist();
