@@ -14,7 +14,7 @@ namespace MilaZa.UserControls
 	{
 		private bool _isInitializing = false; // 初始化状态标记
 
-		private int val31;
+		private int kvmMode;
 		private string  monitorId = string.Empty;
         public KvmSet()
 		{
@@ -69,10 +69,10 @@ namespace MilaZa.UserControls
 				{
                     // 设置为初始化状态，防止在刷新时触发事件
                     _isInitializing = true;
-					int currentHSharpening = GartetroSdk.GetVcpValue(Tools.GetmonitorId(),0x31);
-                    if (currentHSharpening != -1 )
+					int currentKvmMode = GartetroSdk.GetVcpValue(Tools.GetmonitorId(),0x31);
+                    if (currentKvmMode != -1 )
                     {
-                        var value = Tools.UnifiedMappingHelper.GetKey("KVMModel", currentHSharpening);
+                        var value = Tools.UnifiedMappingHelper.GetKey("KVMModel", currentKvmMode);
                         reComboBox1.SelectedText = value;
                     }
                     _isInitializing = false;
@@ -91,10 +91,10 @@ namespace MilaZa.UserControls
             if (!openClose1.IsOpen)
             {
 				reComboBox1.Enabled = true;
-                int currentHSharpening = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x31);
-                if (currentHSharpening != -1 )
+                int currentKvmMode = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x31);
+                if (currentKvmMode != -1 )
                 {
-                    var value = Tools.UnifiedMappingHelper.GetKey("KVMModel", currentHSharpening);
+                    var value = Tools.UnifiedMappingHelper.GetKey("KVMModel", currentKvmMode);
                     reComboBox1.SelectedText = value;
                 }
             }
