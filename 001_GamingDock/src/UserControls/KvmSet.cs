@@ -3,9 +3,9 @@ using MilaZa.Core;
 using MilaZa.Models;
 using System;
 using System.Drawing;
-using System.Threading.Tasks; // 添加这个引用用于异步方法
+using System.Threading.Tasks; // 用于异步方法
 using System.Windows.Forms;
-using System.Collections.Generic; // 添加这个引用用于List<T>类型
+using System.Collections.Generic; // 用于List<T>类型
 using System.Linq;
 
 namespace MilaZa.UserControls
@@ -115,7 +115,7 @@ namespace MilaZa.UserControls
         }
 		
 		/// <summary>
-		/// 初始化单个下拉框（复刻首次加载逻辑）
+		/// 初始化单个下拉框（按显示器能力填充 KVM 模式选项）
 		/// </summary>
 		private void InitSingleComboBox(Controls.ReComboBox combo, MonitorAbility ability)
 		{
