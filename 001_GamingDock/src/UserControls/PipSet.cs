@@ -16,7 +16,7 @@ namespace MilaZa.UserControls
     {
         private bool _isInitializing = false;
         float scale = 1.0f;
-        int val25;
+        int pipMode;
         string monitorId = string.Empty;
         private bool isfirst = true;
 
@@ -157,8 +157,8 @@ namespace MilaZa.UserControls
         private async void reButton1_Click(object sender, EventArgs e)
         {
             //开始切换
-            val25 = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.PipMode);
-            if (val25 == -1 || val25 == 0 || val25 == 3)
+            pipMode = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.PipMode);
+            if (pipMode == -1 || pipMode == 0 || pipMode == 3)
             {
                 MessageBox.Show("请先开启画中画/双分屏");
                 return;
@@ -175,8 +175,8 @@ namespace MilaZa.UserControls
         {
 
             //开始切换
-            val25 = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.PipMode);
-            if (val25 == -1 || val25 == 0 || val25 == 3)
+            pipMode = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.PipMode);
+            if (pipMode == -1 || pipMode == 0 || pipMode == 3)
             {
                 MessageBox.Show("请先开启画中画/双分屏");
                 return;
@@ -227,8 +227,8 @@ namespace MilaZa.UserControls
                 int hdrValue = RetryGetVcpValue(monitorId, 0x55);
 
                 // 读取 PIP 状态（编辑界面可用性的主要依据）
-                val25 = RetryGetVcpValue(monitorId, (int)VCPCodes.PipMode);
-                bool pipModeSupported = VCPUtil.IsSettingSupported((int)VCPCodes.PipMode) && val25 != -1;
+                pipMode = RetryGetVcpValue(monitorId, (int)VCPCodes.PipMode);
+                bool pipModeSupported = VCPUtil.IsSettingSupported((int)VCPCodes.PipMode) && pipMode != -1;
 
                 // 记录 FreeSync 和 HDR 的读取原因
                 string filter = "";
@@ -252,7 +252,7 @@ namespace MilaZa.UserControls
                 bool freeSyncOn = freeSyncValue != -1 && freeSyncValue == 1;
                 bool hdrWindowsMode = hdrValue != -1 && hdrValue == 1;
                 bool featureEnabled = freeSyncOn || hdrWindowsMode;
-                LogHelper.Info($"[PIP状态] FD={freeSyncValue}, WindwosHDR={hdrValue}, PIP={val25}, 互斥={featureEnabled}, 原因={filter}");
+                LogHelper.Info($"[PIP状态] FD={freeSyncValue}, WindwosHDR={hdrValue}, PIP={pipMode}, 互斥={featureEnabled}, 原因={filter}");
 
                 bool isPipDisabled = !pipModeSupported
                         || featureEnabled;
@@ -264,13 +264,13 @@ namespace MilaZa.UserControls
                 }
                 else
                 {
-                    string pipResult = (val25 == 0 || val25 == 3)
+                    string pipResult = (pipMode == 0 || pipMode == 3)
                         ? "关闭"
-                        : Tools.UnifiedMappingHelper.GetKey("PIPModel", val25);
+                        : Tools.UnifiedMappingHelper.GetKey("PIPModel", pipMode);
                     reComboBox5.SelectedText = !string.IsNullOrEmpty(pipResult) ? pipResult : "双分屏-复制模式";
                 }
 
-                if (val25 == 1)
+                if (pipMode == 1)
                 {
                     // 画中画模式：只有支持时才读取PIP相关参数
                     if (VCPUtil.IsSettingSupported((int)VCPCodes.PipSubInputSource))
@@ -281,17 +281,17 @@ namespace MilaZa.UserControls
 
                     if (VCPUtil.IsSettingSupported((int)VCPCodes.PipWindowSize))
                     {
-                        int val24 = RetryGetVcpValue(monitorId, (int)VCPCodes.PipWindowSize);
-                        reComboBox2.SelectedText = Tools.UnifiedMappingHelper.GetKey("PipSizeModel", val24);
+                        int windowSize = RetryGetVcpValue(monitorId, (int)VCPCodes.PipWindowSize);
+                        reComboBox2.SelectedText = Tools.UnifiedMappingHelper.GetKey("PipSizeModel", windowSize);
                     }
 
                     if (VCPUtil.IsSettingSupported((int)VCPCodes.PipSubWindowPosition))
                     {
-                        int val26 = RetryGetVcpValue(monitorId, (int)VCPCodes.PipSubWindowPosition);
-                        reComboBox1.SelectedText = Tools.UnifiedMappingHelper.GetKey("LocationModel", val26);
+                        int windowPosition = RetryGetVcpValue(monitorId, (int)VCPCodes.PipSubWindowPosition);
+                        reComboBox1.SelectedText = Tools.UnifiedMappingHelper.GetKey("LocationModel", windowPosition);
                     }
                 }
-                else if (val25 == 2)
+                else if (pipMode == 2)
                 {
                     // PBP模式：只有支持时才读取PBP相关参数
                     if (VCPUtil.IsSettingSupported((int)VCPCodes.PipSubInputSource))
@@ -322,7 +322,7 @@ namespace MilaZa.UserControls
 
                     Tools.SetControlToEnabledStyle(reComboBox5);
 
-                    if (val25 == -1 || val25 == 3 || val25 == 0)
+                    if (pipMode == -1 || pipMode == 3 || pipMode == 0)
                     {
                         Tools.SetControlToDisabledStyle(reComboBox1);
                         Tools.SetControlToDisabledStyle(reComboBox2);
@@ -330,7 +330,7 @@ namespace MilaZa.UserControls
                         Tools.SetControlToDisabledStyle(reButton1);
                         Tools.SetControlToDisabledStyle(reButton2);
                     }
-                    else if (val25 == 1)
+                    else if (pipMode == 1)
                     {
                         Tools.SetControlToEnabledStyle(reComboBox1);
                         Tools.SetControlToEnabledStyle(reComboBox2);
@@ -351,7 +351,7 @@ namespace MilaZa.UserControls
                             Tools.SetControlToDisabledStyle(reComboBox1);
                         }
                     }
-                    else if (val25 == 2)
+                    else if (pipMode == 2)
                     {
                         Tools.SetControlToEnabledStyle(reComboBox3);
                         Tools.SetControlToEnabledStyle(reButton1);
@@ -420,21 +420,21 @@ namespace MilaZa.UserControls
                     Tools.SetControlToDisabledStyle(reComboBox5);
                     return;
                 }
-                int val25 = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x25);
-                if (val25 == 0x01)
+                int pipMode = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x25);
+                if (pipMode == 0x01)
                 {
                     // 0x29
                     GartetroSdk.GetVcpValue(Tools.GetmonitorId(), (int)VCPCodes.PipSubInputSource);
 
-                    int val24 = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x27);
-                    reComboBox2.SelectedText = Tools.UnifiedMappingHelper.GetKey("PipSizeModel", val24);
+                    int windowSize = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x27);
+                    reComboBox2.SelectedText = Tools.UnifiedMappingHelper.GetKey("PipSizeModel", windowSize);
 
                     // 0x28
-                    int val26 = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x28);
-                    reComboBox1.SelectedText = Tools.UnifiedMappingHelper.GetKey("LocationModel", val26);
+                    int windowPosition = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x28);
+                    reComboBox1.SelectedText = Tools.UnifiedMappingHelper.GetKey("LocationModel", windowPosition);
 
                 }
-                else if (val25 == 0x02)
+                else if (pipMode == 0x02)
                 {
                     //双联屏
                     // 0x29
