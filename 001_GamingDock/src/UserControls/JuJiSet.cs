@@ -157,9 +157,9 @@ public class JuJiSet : UserControl
 			int FreeSync = ms.FreeSync;
 			int WindowsHDR = ms.WindowsHDR;
 			int PIP = ms.PIP;
-			PIP = GartetroSdk.GetVcpValue(monitorId, 37);
+			PIP = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.PipMode);
 			int DIC = ms.DIC;
-			int eye = GartetroSdk.GetVcpValue(monitorId, 27);
+			int eye = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.GuardEye);
 			List<string> conflicts = new List<string>();
 			if (FreeSync != -1 && FreeSync == 1)
 			{

@@ -415,22 +415,22 @@ namespace MilaZa.UserControls
             _isInitializing = true;
             try
             {
-                if (!VCPUtil.IsSettingSupported(0x25))
+                if (!VCPUtil.IsSettingSupported((int)VCPCodes.PipMode))
                 {
                     Tools.SetControlToDisabledStyle(reComboBox5);
                     return;
                 }
-                int pipMode = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x25);
+                int pipMode = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), (int)VCPCodes.PipMode);
                 if (pipMode == 0x01)
                 {
                     // 0x29
                     GartetroSdk.GetVcpValue(Tools.GetmonitorId(), (int)VCPCodes.PipSubInputSource);
 
-                    int windowSize = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x27);
+                    int windowSize = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), (int)VCPCodes.PipWindowSize);
                     reComboBox2.SelectedText = Tools.UnifiedMappingHelper.GetKey("PipSizeModel", windowSize);
 
                     // 0x28
-                    int windowPosition = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), 0x28);
+                    int windowPosition = GartetroSdk.GetVcpValue(Tools.GetmonitorId(), (int)VCPCodes.PipSubWindowPosition);
                     reComboBox1.SelectedText = Tools.UnifiedMappingHelper.GetKey("LocationModel", windowPosition);
 
                 }
