@@ -73,8 +73,8 @@ public class JuJiSet : UserControl
 				Font font = FontManager.CreateRegular(label9.Font.Size / scale);
 				for (int i = 9; i <= 12; i++)
 				{
-					Control[] array = Controls.Find("label" + i, searchAllChildren: true);
-					array[0].Font = font;
+					Control[] found = Controls.Find("label" + i, searchAllChildren: true);
+					found[0].Font = font;
 				}
 				isfirst = false;
 			}
