@@ -231,28 +231,28 @@ namespace MilaZa.UserControls
                 bool pipModeSupported = VCPUtil.IsSettingSupported((int)VCPCodes.PipMode) && pipMode != -1;
 
                 // 记录 FreeSync 和 HDR 的读取原因
-                string filter = "";
+                string reasons = "";
                 if (freeSyncValue == -1)
                 {
-                    filter += "FreeSync读取失败;";
+                    reasons += "FreeSync读取失败;";
                 }
                 else if (freeSyncValue == 1)
                 {
-                    filter += "FreeSync开启;";
+                    reasons += "FreeSync开启;";
                 }
                 if (hdrValue == -1)
                 {
-                    filter += "HDR读取失败;";
+                    reasons += "HDR读取失败;";
                 }
                 else if (hdrValue == 1)
                 {
-                    filter += $"WindowsHDR当前={hdrValue});";
+                    reasons += $"WindowsHDR当前={hdrValue});";
                 }
 
                 bool freeSyncOn = freeSyncValue != -1 && freeSyncValue == 1;
                 bool hdrWindowsMode = hdrValue != -1 && hdrValue == 1;
                 bool featureEnabled = freeSyncOn || hdrWindowsMode;
-                LogHelper.Info($"[PIP状态] FD={freeSyncValue}, WindwosHDR={hdrValue}, PIP={pipMode}, 互斥={featureEnabled}, 原因={filter}");
+                LogHelper.Info($"[PIP状态] FD={freeSyncValue}, WindwosHDR={hdrValue}, PIP={pipMode}, 互斥={featureEnabled}, 原因={reasons}");
 
                 bool isPipDisabled = !pipModeSupported
                         || featureEnabled;
