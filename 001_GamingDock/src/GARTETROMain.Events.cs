@@ -695,7 +695,7 @@ namespace MilaZa
             {
                 if (AppState.IsPublic)
                 {
-                    if(!GartetroSdk.GartetroMonitorSetWinVcpValue(monitorId,0x51,2)){
+                    if(!GartetroSdk.HkcMonitorSetWinVcpValue(monitorId,0x51,2)){
 
                         LogHelper.Warn("【公共协议】写0x51失败");
                         return null;

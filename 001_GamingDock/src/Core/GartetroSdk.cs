@@ -86,8 +86,8 @@ namespace MilaZa.Core
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public static extern bool HkcMonitorSetVcpValue(string monitorId, int code, int val);
 
-        [DllImport(DllName, EntryPoint = "HkcMonitorSetWinVcpValue", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        public static extern bool GartetroMonitorSetWinVcpValue(string monitorId, int code, int val);
+        [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+        public static extern bool HkcMonitorSetWinVcpValue(string monitorId, int code, int val);
 
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public static extern bool HkcMonitorSetWmiBrightness(string monitorId, int val);
@@ -351,7 +351,7 @@ namespace MilaZa.Core
                 {
                     PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                     Thread.Sleep(150);
-                    GartetroMonitorSetWinVcpValue(monitorId, 0x51, 1);
+                    HkcMonitorSetWinVcpValue(monitorId, 0x51, 1);
                     string r = PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                     LogHelper.Info($"[公用协议强制] 第{i + 1}次尝试: {(string.IsNullOrEmpty(r) ? "失败" : "成功")}");
                     if (!string.IsNullOrEmpty(r))
@@ -372,7 +372,7 @@ namespace MilaZa.Core
                 LogHelper.Info("私有协议没有获取到，采用公用协议");
                 PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                 Thread.Sleep(150);
-                GartetroMonitorSetWinVcpValue(monitorId, 0x51, 1);
+                HkcMonitorSetWinVcpValue(monitorId, 0x51, 1);
                 result = PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                 LogHelper.Info("发送指令后通过PtrToStringAndFree解析显示器能力: " + result);
                 AppState.IsPublic = true;
@@ -627,7 +627,7 @@ namespace MilaZa.Core
                 {
 
                     interfaceType = "公用接口";
-                    result = GartetroMonitorSetWinVcpValue(monitorId, code, value);
+                    result = HkcMonitorSetWinVcpValue(monitorId, code, value);
                 }
 
                 LogHelper.Info(
@@ -684,7 +684,7 @@ namespace MilaZa.Core
             else
             {
                 interfaceType = "公用接口";
-                result = GartetroMonitorSetWinVcpValue(monitorId, code, value);
+                result = HkcMonitorSetWinVcpValue(monitorId, code, value);
             }
 
             LogHelper.Info(
@@ -1130,7 +1130,7 @@ namespace MilaZa.Core
         {
             EnsureInitialized();
             //设置封锁状态
-            if (!GartetroMonitorSetWinVcpValue(monitorId, 0x51, mode))
+            if (!HkcMonitorSetWinVcpValue(monitorId, 0x51, mode))
             {
                 return null;
             }

@@ -512,7 +512,7 @@ namespace MilaZa.Core
                 // ① 公共协议：必须先写0x51激活通道
                 if (AppState.IsPublic)
                 {
-                    if (!GartetroSdk.GartetroMonitorSetWinVcpValue(monitorId, 0x51, 2))
+                    if (!GartetroSdk.HkcMonitorSetWinVcpValue(monitorId, 0x51, 2))
                     {
                         LogHelper.Warn("【公共协议】写0x51失败");
                         return null;
@@ -658,7 +658,7 @@ namespace MilaZa.Core
                 if (AppState.IsPublic)
                 {
                     bool next = await Task.Run(() =>
-                            GartetroSdk.GartetroMonitorSetWinVcpValue(monitorId, 0x51, 0x02));
+                            GartetroSdk.HkcMonitorSetWinVcpValue(monitorId, 0x51, 0x02));
 
                     if (!next)
                     {
