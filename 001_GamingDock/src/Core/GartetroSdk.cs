@@ -320,7 +320,7 @@ namespace MilaZa.Core
         public static string GetMonitorAbility(string monitorId)
         {
             EnsureInitialized();
-            // ========== 新增：强制协议逻辑 ==========
+            // 强制协议（ForceProtocol 非 0）：非 2 时先试私有协议，读不到再试公用协议，各试 10 次
             int forceProtocol = AppState.ForceProtocol;
             bool hasForce = forceProtocol != 0;
             bool usePrivateFirst = forceProtocol != 2; // 2 = 强制公用
@@ -364,7 +364,7 @@ namespace MilaZa.Core
                 LogHelper.Error($"[GetMonitorAbility] 强制协议({forceProtocol})读取失败，已重试{10}次");
                 return null;
             }
-            // ========== 原有自动逻辑 ==========
+            // 自动（ForceProtocol 为 0）：先读私有协议，读不到再用公用协议
             var result = PtrToStringAndFree(HkcMonitorGetAblitiy(monitorId));
             LogHelper.Info("获取显示器能力: " + result);
             if (string.IsNullOrEmpty(result))
@@ -554,13 +554,13 @@ namespace MilaZa.Core
                 }
                 LogHelper.Info($"[VCP获取] 第{i + 1}次 - Code:0x{code:X}, Value:0x{value:X}");
 
-                // ✅ 成功
+                // 成功
                 if (value != 0xFFFF && value != -1 && value != 2809)
                 {
                     return value;
                 }
 
-                // ⏳ 延迟
+                // 延迟
                 if (i < retry - 1)
                 {
                     Thread.Sleep(delayMs);
@@ -695,7 +695,7 @@ namespace MilaZa.Core
                 $"Result: {result}"
             );
 
-            return result; // ✅ 完全同步
+            return result; // 完全同步：方法内没有 await
         }
         public static bool SetGamma(string monitorId, double value)
         {
