@@ -805,10 +805,10 @@ namespace MilaZa.Core
             if (enable)
             {
 
-                return SetVcpValue(monitorId, 44, 0x01);
+                return SetVcpValue(monitorId, (int)VCPCodes.DualModeDisplay, 0x01);
 
             }
-            return SetVcpValue(monitorId, 44, 0x02);
+            return SetVcpValue(monitorId, (int)VCPCodes.DualModeDisplay, 0x02);
         }
         public static bool AntiFlickerEnabled(string monitorId, bool enable)
         {
@@ -890,15 +890,15 @@ namespace MilaZa.Core
         }
         public static int GetRefreshRate(string monitorId)
         {
-            return GetVcpValue(monitorId, 50);
+            return GetVcpValue(monitorId, (int)VCPCodes.RealTimeRefreshRate);
         }
         public static bool RefreshRateEnabled(string monitorId, bool enable)
         {
             if (enable)
             {
-                return SetVcpValue(monitorId, 50, 0x01);
+                return SetVcpValue(monitorId, (int)VCPCodes.RealTimeRefreshRate, 0x01);
             }
-            return SetVcpValue(monitorId, 50, 0x02);
+            return SetVcpValue(monitorId, (int)VCPCodes.RealTimeRefreshRate, 0x02);
         }
         public static int GetTimer(string monitorId)
         {
