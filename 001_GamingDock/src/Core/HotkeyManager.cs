@@ -179,8 +179,8 @@ public static class HotkeyManager
             // 计时器、游戏准星在“开启值 ↔ 关闭值”间切换（取值同计时设置、准星设置页），其余为当前显示器的情景模式
             item.CycleValues = item.Command switch
             {
-                "jishiqi" => new[] { Tools.UnifiedMappingHelper.GetValue("TimerModel", "15min"), 7 },
-                "zhunxing" => new[] { CrosshairOnValue(), 5 },
+                "jishiqi" => new[] { Tools.UnifiedMappingHelper.GetValue("TimerModel", "15min"), (int)PublicEnum.TimeIntervalEnum.关闭 },
+                "zhunxing" => new[] { CrosshairOnValue(), (int)CrosshairType.XHAIRNONE },
                 _ => AppState.SceneModes.Select(m => (int)m.zhiling).ToArray(),
             };
             Tools.HotkeyExecutor.Execute(Tools.GetmonitorId(), item);
