@@ -277,7 +277,7 @@ namespace MilaZa.Core
         }
 
         //设置某个控件的visible属性为false
-        public static void SetControlToVisible(Control control)
+        public static void SetControlToInvisible(Control control)
         {
             if (control is null) return;
 
@@ -419,7 +419,7 @@ namespace MilaZa.Core
         }
 
 
-        public static int GetUserModeDescription(string scene)
+        public static int GetUserModeNumber(string scene)
         {
             switch (scene)
             {
