@@ -144,8 +144,7 @@ namespace MilaZa.Core
 
         private static void UpdateOverlayBounds(Form parent, LoadingOverlay overlay)
         {
-            Rectangle clientScreenBounds = parent.RectangleToScreen(parent.ClientRectangle);
-            overlay.Bounds = clientScreenBounds;
+            overlay.Bounds = parent.RectangleToScreen(parent.ClientRectangle);
         }
 
         public static bool CanShowTransientUi(Form? parent)

@@ -191,8 +191,7 @@ namespace MilaZa.Core
                 string displayVersion = key.GetValue("DisplayVersion")?.ToString(); // 23H2/22H2
                 string buildNumber = key.GetValue("CurrentBuild")?.ToString(); // 19045 / 22631
 
-                string version = $"{productName} {displayVersion ?? releaseId} (Build {buildNumber})";
-                return version;
+                return $"{productName} {displayVersion ?? releaseId} (Build {buildNumber})";
             }
             catch
             {

@@ -481,8 +481,7 @@ namespace MilaZa.Core
 
             foreach (var code in codes)
             {
-                int value2 = GartetroSdk.GetVcpValue(monitorId, code);
-                result[code] = value2;
+                result[code] = GartetroSdk.GetVcpValue(monitorId, code);
 
                 Thread.Sleep(100); // 50~100ms，显示器必须
             }
