@@ -656,10 +656,10 @@ namespace MilaZa.Core
                 //公共协议必须激活一次能力协议通道，必须写入0x51，只需写一次即可
                 if (AppState.IsPublic)
                 {
-                    bool next = await Task.Run(() =>
+                    bool activated = await Task.Run(() =>
                             GartetroSdk.HkcMonitorSetWinVcpValue(monitorId, 0x51, 0x02));
 
-                    if (!next)
+                    if (!activated)
                     {
                         LogHelper.Warn("【公共协议】写0x51失败");
                         return null;
