@@ -32,7 +32,7 @@ public sealed class StartMenuAppInfo
 }
 
 /// <summary>
-/// Loads installed Start menu applications through Shell Common Dialog.
+/// Loads installed Start menu applications through the Shell.Application COM object (shell:AppsFolder).
 /// </summary>
 public static class StartMenuAppProvider
 {
