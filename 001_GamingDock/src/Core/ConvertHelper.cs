@@ -70,9 +70,9 @@ namespace MilaZa.Core
         public static double ToDouble(this object? input, double defaultValue = 0)
         {
             // ---- RENNOVIA OSD 枚举字符串 → 数值 ----
-            if (input is string _s)
+            if (input is string osdText)
             {
-                switch (_s)
+                switch (osdText)
                 {
                     case "伽玛1":
                         input = 1.8;
