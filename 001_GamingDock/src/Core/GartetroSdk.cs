@@ -86,8 +86,8 @@ namespace MilaZa.Core
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public static extern bool HkcMonitorSetVcpValue(string monitorId, int code, int val);
 
-        [DllImport(DllName, EntryPoint = "HkcMonitorSetWinVcpValue", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        public static extern bool GartetroMonitorSetWinVcpValue(string monitorId, int code, int val);
+        [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
+        public static extern bool HkcMonitorSetWinVcpValue(string monitorId, int code, int val);
 
         [DllImport(DllName, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public static extern bool HkcMonitorSetWmiBrightness(string monitorId, int val);
@@ -320,7 +320,7 @@ namespace MilaZa.Core
         public static string GetMonitorAbility(string monitorId)
         {
             EnsureInitialized();
-            // ========== 新增：强制协议逻辑 ==========
+            // 强制协议（ForceProtocol 非 0）：非 2 时先试私有协议，读不到再试公用协议，各试 10 次
             int forceProtocol = AppState.ForceProtocol;
             bool hasForce = forceProtocol != 0;
             bool usePrivateFirst = forceProtocol != 2; // 2 = 强制公用
@@ -351,7 +351,7 @@ namespace MilaZa.Core
                 {
                     PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                     Thread.Sleep(150);
-                    GartetroMonitorSetWinVcpValue(monitorId, 0x51, 1);
+                    HkcMonitorSetWinVcpValue(monitorId, 0x51, 1);
                     string r = PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                     LogHelper.Info($"[公用协议强制] 第{i + 1}次尝试: {(string.IsNullOrEmpty(r) ? "失败" : "成功")}");
                     if (!string.IsNullOrEmpty(r))
@@ -364,7 +364,7 @@ namespace MilaZa.Core
                 LogHelper.Error($"[GetMonitorAbility] 强制协议({forceProtocol})读取失败，已重试{10}次");
                 return null;
             }
-            // ========== 原有自动逻辑 ==========
+            // 自动（ForceProtocol 为 0）：先读私有协议，读不到再用公用协议
             var result = PtrToStringAndFree(HkcMonitorGetAblitiy(monitorId));
             LogHelper.Info("获取显示器能力: " + result);
             if (string.IsNullOrEmpty(result))
@@ -372,7 +372,7 @@ namespace MilaZa.Core
                 LogHelper.Info("私有协议没有获取到，采用公用协议");
                 PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                 Thread.Sleep(150);
-                GartetroMonitorSetWinVcpValue(monitorId, 0x51, 1);
+                HkcMonitorSetWinVcpValue(monitorId, 0x51, 1);
                 result = PtrToStringAndFree(HkcMonitorGetWinAblitiy(monitorId));
                 LogHelper.Info("发送指令后通过PtrToStringAndFree解析显示器能力: " + result);
                 AppState.IsPublic = true;
@@ -554,13 +554,13 @@ namespace MilaZa.Core
                 }
                 LogHelper.Info($"[VCP获取] 第{i + 1}次 - Code:0x{code:X}, Value:0x{value:X}");
 
-                // ✅ 成功
+                // 成功
                 if (value != 0xFFFF && value != -1 && value != 2809)
                 {
                     return value;
                 }
 
-                // ⏳ 延迟
+                // 延迟
                 if (i < retry - 1)
                 {
                     Thread.Sleep(delayMs);
@@ -627,7 +627,7 @@ namespace MilaZa.Core
                 {
 
                     interfaceType = "公用接口";
-                    result = GartetroMonitorSetWinVcpValue(monitorId, code, value);
+                    result = HkcMonitorSetWinVcpValue(monitorId, code, value);
                 }
 
                 LogHelper.Info(
@@ -684,7 +684,7 @@ namespace MilaZa.Core
             else
             {
                 interfaceType = "公用接口";
-                result = GartetroMonitorSetWinVcpValue(monitorId, code, value);
+                result = HkcMonitorSetWinVcpValue(monitorId, code, value);
             }
 
             LogHelper.Info(
@@ -695,7 +695,7 @@ namespace MilaZa.Core
                 $"Result: {result}"
             );
 
-            return result; // ✅ 完全同步
+            return result; // 完全同步：方法内没有 await
         }
         public static bool SetGamma(string monitorId, double value)
         {
@@ -805,10 +805,10 @@ namespace MilaZa.Core
             if (enable)
             {
 
-                return SetVcpValue(monitorId, 44, 0x01);
+                return SetVcpValue(monitorId, (int)VCPCodes.DualModeDisplay, 0x01);
 
             }
-            return SetVcpValue(monitorId, 44, 0x02);
+            return SetVcpValue(monitorId, (int)VCPCodes.DualModeDisplay, 0x02);
         }
         public static bool AntiFlickerEnabled(string monitorId, bool enable)
         {
@@ -890,15 +890,15 @@ namespace MilaZa.Core
         }
         public static int GetRefreshRate(string monitorId)
         {
-            return GetVcpValue(monitorId, 50);
+            return GetVcpValue(monitorId, (int)VCPCodes.RealTimeRefreshRate);
         }
         public static bool RefreshRateEnabled(string monitorId, bool enable)
         {
             if (enable)
             {
-                return SetVcpValue(monitorId, 50, 0x01);
+                return SetVcpValue(monitorId, (int)VCPCodes.RealTimeRefreshRate, 0x01);
             }
-            return SetVcpValue(monitorId, 50, 0x02);
+            return SetVcpValue(monitorId, (int)VCPCodes.RealTimeRefreshRate, 0x02);
         }
         public static int GetTimer(string monitorId)
         {
@@ -1130,7 +1130,7 @@ namespace MilaZa.Core
         {
             EnsureInitialized();
             //设置封锁状态
-            if (!GartetroMonitorSetWinVcpValue(monitorId, 0x51, mode))
+            if (!HkcMonitorSetWinVcpValue(monitorId, 0x51, mode))
             {
                 return null;
             }

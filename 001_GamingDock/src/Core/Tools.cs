@@ -277,7 +277,7 @@ namespace MilaZa.Core
         }
 
         //设置某个控件的visible属性为false
-        public static void SetControlToVisible(Control control)
+        public static void SetControlToInvisible(Control control)
         {
             if (control is null) return;
 
@@ -419,7 +419,7 @@ namespace MilaZa.Core
         }
 
 
-        public static int GetUserModeDescription(string scene)
+        public static int GetUserModeNumber(string scene)
         {
             switch (scene)
             {
@@ -481,8 +481,7 @@ namespace MilaZa.Core
 
             foreach (var code in codes)
             {
-                int value2 = GartetroSdk.GetVcpValue(monitorId, code);
-                result[code] = value2;
+                result[code] = GartetroSdk.GetVcpValue(monitorId, code);
 
                 Thread.Sleep(100); // 50~100ms，显示器必须
             }
@@ -512,7 +511,7 @@ namespace MilaZa.Core
                 // ① 公共协议：必须先写0x51激活通道
                 if (AppState.IsPublic)
                 {
-                    if (!GartetroSdk.GartetroMonitorSetWinVcpValue(monitorId, 0x51, 2))
+                    if (!GartetroSdk.HkcMonitorSetWinVcpValue(monitorId, 0x51, 2))
                     {
                         LogHelper.Warn("【公共协议】写0x51失败");
                         return null;
@@ -657,10 +656,10 @@ namespace MilaZa.Core
                 //公共协议必须激活一次能力协议通道，必须写入0x51，只需写一次即可
                 if (AppState.IsPublic)
                 {
-                    bool next = await Task.Run(() =>
-                            GartetroSdk.GartetroMonitorSetWinVcpValue(monitorId, 0x51, 0x02));
+                    bool activated = await Task.Run(() =>
+                            GartetroSdk.HkcMonitorSetWinVcpValue(monitorId, 0x51, 0x02));
 
-                    if (!next)
+                    if (!activated)
                     {
                         LogHelper.Warn("【公共协议】写0x51失败");
                         return null;
