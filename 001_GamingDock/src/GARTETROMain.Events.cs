@@ -701,7 +701,7 @@ namespace MilaZa
                         return null;
                     }
                     LogHelper.Info("【公共协议】已写入0x51，进入WinAbility模式");
-                    await Task.Delay(400); // ⭐ 建议加上，保证状态切换
+                    await Task.Delay(400); // 等待显示器完成状态切换
                 }
                 while (sw.ElapsedMilliseconds < timeoutMs)
                 {

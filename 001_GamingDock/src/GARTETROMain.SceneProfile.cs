@@ -73,7 +73,7 @@ namespace MilaZa
                         {
                             SetModeLight(modelIndex);
                         });
-                        prevMode = modeName;   // ⭐ 这里才是正确的切换点
+                        prevMode = modeName;   // 在此记录切换点
                         getmoshi(modeName, true);
                         qingjingzidingyi(true);
                         var config = MilaZa.Core.Tools.ToMonitorStatus(scene);
@@ -609,7 +609,7 @@ namespace MilaZa
         {
             BeginWindowDrag(e);
         }
-        // 添加一个空的 Tick 事件处理程序以避免编译错误
+        // timer1 的 Tick 事件（设计器已绑定），无需处理
         private void timer1_Tick(object sender, EventArgs e)
         {
 

@@ -337,7 +337,7 @@ namespace MilaZa
             int currentCount = SystemInformation.MonitorCount;
             lastScreenCount = currentCount;
 
-            // ---- 原逻辑（异常重连 → 手动切换界面）----
+            // ---- 异常重连 → 手动切换界面 ----
             try
             {
                 LogHelper.Info("切换前id" + monitorId);
@@ -391,7 +391,7 @@ namespace MilaZa
                     return;
                 }
 
-                // 【自动切换补充】记录当前选择的显示器信息
+                // 记录当前选择的显示器信息
                 LogHelper.Info($"[切换显示器] 当前选择的显示器ID: {monitor.id}, SN: {monitor.sn}, 名称: {monitor.name}");
 
                 monitorId = monitor.id;

@@ -626,7 +626,7 @@ namespace MilaZa
                     GameHelpHead newHead = new GameHelpHead();
                     newHead.Name = "GameHelpHead";
 
-                    // 直接计算正确位置，不依赖 NavLine
+                    // 设置新用户控件的位置
                     int targetX = 0;
                     int targetY = 113;
 
