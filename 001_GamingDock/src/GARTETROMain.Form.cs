@@ -657,13 +657,13 @@ namespace MilaZa
 
         private static bool IsBlockedMouseMessage(int message)
         {
-            return message == 0x0201 ||
+            return message == WM_LBUTTONDOWN ||
                    message == 0x0202 || // 抬起也拦：Mono 在 WM_LBUTTONUP 上触发 Click
-                   message == 0x0203 ||
-                   message == 0x0204 ||
-                   message == 0x0206 ||
-                   message == 0x0207 ||
-                   message == 0x0209 ||
+                   message == WM_LBUTTONDBLCLK ||
+                   message == WM_RBUTTONDOWN ||
+                   message == WM_RBUTTONDBLCLK ||
+                   message == WM_MBUTTONDOWN ||
+                   message == WM_MBUTTONDBLCLK ||
                    message == WM_MOUSEWHEEL;
         }
 

@@ -358,13 +358,13 @@ namespace MilaZa
             int curFreesync = status.FreeSync;
             int curSniperScope = status.SniperScope;
             int CurPIP = status.PIP;
-            CurPIP = GartetroSdk.GetVcpValue(monitorId, 0x25); //pip 
+            CurPIP = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.PipMode); //pip 
             int curMPRT_FlickerBoost = status.MPRT_FlickerBoost; // FPS模式下获取闪灭速晰
             int CurAspectRatio = status.AspectRatio;
             bool isBrightnessSupported = VCPUtil.IsSettingSupported(0x10); // 亮度是否支持
             bool displayWindowsHDR = curWindowsHDR == 1;
             bool isDicDisabledBrightness = Tools.IsDicEnabled(readDIC);
-            bool isLightnessDisabled = GartetroSdk.GetVcpValue(monitorId, 0x1B) == 1; // 护目镜模式下亮度需要禁用
+            bool isLightnessDisabled = GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.GuardEye) == 1; // 护目镜模式下亮度需要禁用
 
             bool allDisabled = !isBrightnessSupported || displayWindowsHDR || isDicDisabledBrightness || isLightnessDisabled;
             LogHelper.Info("亮度是否支持：" + isBrightnessSupported);

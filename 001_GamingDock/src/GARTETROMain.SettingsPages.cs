@@ -419,12 +419,12 @@ public partial class GARTETROMain : Form, IMessageFilter
 
 	private bool CloseEyeProtectionIfActive(string sourceName)
 	{
-		if (GartetroSdk.GetVcpValue(monitorId, 27) != 1)
+		if (GartetroSdk.GetVcpValue(monitorId, (int)VCPCodes.GuardEye) != 1)
 		{
 			return false;
 		}
 		LogHelper.Info(sourceName + "开启前检测到护目镜开启，先关闭护目镜");
-		GartetroSdk.ResultMessage(GartetroSdk.SetVcpValue(monitorId, 27, 2));
+		GartetroSdk.ResultMessage(GartetroSdk.SetVcpValue(monitorId, (int)VCPCodes.GuardEye, 2));
 		return true;
 	}
 
@@ -677,7 +677,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		panel2?.Invalidate(invalidateChildren: true);
 		modernComboBox2?.Invalidate();
 		Invalidate(invalidateChildren: true);
-		RedrawWindow(base.Handle, IntPtr.Zero, IntPtr.Zero, 1413u);
+		RedrawWindow(base.Handle, IntPtr.Zero, IntPtr.Zero, RDW_INVALIDATE | RDW_ERASE | RDW_FRAME | RDW_ALLCHILDREN | RDW_UPDATENOW);
 		Update();
 	}
 
