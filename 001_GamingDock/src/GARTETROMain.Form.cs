@@ -149,9 +149,9 @@ namespace MilaZa
             reComboBox1.Items = monitors.Select(m =>
             {
                 var normalized = NormalizeMonitorName(m.name);
-                if (normalized.Length > WM_SETREDRAW)
+                if (normalized.Length > 11)
                 {
-                    normalized = normalized.Substring(0, WM_SETREDRAW);
+                    normalized = normalized.Substring(0, 11);
                 }
 
                 if (!nameCount.ContainsKey(normalized))
