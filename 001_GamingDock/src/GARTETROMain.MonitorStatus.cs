@@ -27,56 +27,56 @@ public partial class GARTETROMain : Form, IMessageFilter
 		ZhunXingSet zhunXingSet = Controls.Find("ZhunXingSet", searchAllChildren: true).FirstOrDefault() as ZhunXingSet;
 		JuJiSet juJiSet = Controls.Find("JuJiSet", searchAllChildren: true).FirstOrDefault() as JuJiSet;
 		FenWeiDengSet fenWeiDengSet = Controls.Find("FenWeiDengSet", searchAllChildren: true).FirstOrDefault() as FenWeiDengSet;
-		string text = null;
+		string subPageName = null;
 		if (timeSet != null && timeSet.Visible)
 		{
-			text = "TimeSet";
+			subPageName = "TimeSet";
 		}
 		else if (zhunXingSet != null && zhunXingSet.Visible)
 		{
-			text = "ZhunXingSet";
+			subPageName = "ZhunXingSet";
 		}
 		else if (juJiSet != null && juJiSet.Visible)
 		{
-			text = "JuJiSet";
+			subPageName = "JuJiSet";
 		}
 		else if (fenWeiDengSet != null && fenWeiDengSet.Visible)
 		{
-			text = "FenWeiDengSet";
+			subPageName = "FenWeiDengSet";
 		}
 		else if (displaySet != null && displaySet.Visible)
 		{
-			text = "DisplaySet";
+			subPageName = "DisplaySet";
 		}
 		TiButton tiButton = gameHelpHead.Controls.Find("tiButton1", searchAllChildren: true).FirstOrDefault() as TiButton;
 		TiButton tiButton2 = gameHelpHead.Controls.Find("tiButton2", searchAllChildren: true).FirstOrDefault() as TiButton;
 		TiButton tiButton3 = gameHelpHead.Controls.Find("tiButton3", searchAllChildren: true).FirstOrDefault() as TiButton;
 		TiButton tiButton4 = gameHelpHead.Controls.Find("tiButton4", searchAllChildren: true).FirstOrDefault() as TiButton;
 		TiButton tiButton5 = gameHelpHead.Controls.Find("tiButton5", searchAllChildren: true).FirstOrDefault() as TiButton;
-		if (text == null)
+		if (subPageName == null)
 		{
 			if (tiButton?.IsSelectesd ?? false)
 			{
-				text = "TimeSet";
+				subPageName = "TimeSet";
 			}
 			else if (tiButton3?.IsSelectesd ?? false)
 			{
-				text = "ZhunXingSet";
+				subPageName = "ZhunXingSet";
 			}
 			else if (tiButton4?.IsSelectesd ?? false)
 			{
-				text = "JuJiSet";
+				subPageName = "JuJiSet";
 			}
 			else if (tiButton5?.IsSelectesd ?? false)
 			{
-				text = "FenWeiDengSet";
+				subPageName = "FenWeiDengSet";
 			}
 			else
 			{
-				text = "DisplaySet";
+				subPageName = "DisplaySet";
 			}
 		}
-		if (text == "DisplaySet" && (displaySet == null || displaySet.IsDisposed || displaySet.Controls.Count == 0))
+		if (subPageName == "DisplaySet" && (displaySet == null || displaySet.IsDisposed || displaySet.Controls.Count == 0))
 		{
 			Controls.RemoveByKey("DisplaySet");
 			displaySet = new DisplaySet
@@ -89,7 +89,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		gameHelpHead.Visible = true;
 		if (displaySet != null && !displaySet.IsDisposed)
 		{
-			displaySet.Visible = text == "DisplaySet";
+			displaySet.Visible = subPageName == "DisplaySet";
 			if (displaySet.Visible)
 			{
 				displaySet.BringToFront();
@@ -97,7 +97,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		}
 		if (timeSet != null && !timeSet.IsDisposed)
 		{
-			timeSet.Visible = text == "TimeSet";
+			timeSet.Visible = subPageName == "TimeSet";
 			if (timeSet.Visible)
 			{
 				timeSet.BringToFront();
@@ -105,7 +105,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		}
 		if (zhunXingSet != null && !zhunXingSet.IsDisposed)
 		{
-			zhunXingSet.Visible = text == "ZhunXingSet";
+			zhunXingSet.Visible = subPageName == "ZhunXingSet";
 			if (zhunXingSet.Visible)
 			{
 				zhunXingSet.BringToFront();
@@ -113,7 +113,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		}
 		if (juJiSet != null && !juJiSet.IsDisposed)
 		{
-			juJiSet.Visible = text == "JuJiSet";
+			juJiSet.Visible = subPageName == "JuJiSet";
 			if (juJiSet.Visible)
 			{
 				juJiSet.BringToFront();
@@ -121,7 +121,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		}
 		if (fenWeiDengSet != null && !fenWeiDengSet.IsDisposed)
 		{
-			fenWeiDengSet.Visible = text == "FenWeiDengSet";
+			fenWeiDengSet.Visible = subPageName == "FenWeiDengSet";
 			if (fenWeiDengSet.Visible)
 			{
 				fenWeiDengSet.BringToFront();
@@ -131,23 +131,23 @@ public partial class GARTETROMain : Form, IMessageFilter
 		pictureBox18.BringToFront();
 		if (tiButton2 != null)
 		{
-			tiButton2.IsSelectesd = text == "DisplaySet";
+			tiButton2.IsSelectesd = subPageName == "DisplaySet";
 		}
 		if (tiButton != null)
 		{
-			tiButton.IsSelectesd = text == "TimeSet";
+			tiButton.IsSelectesd = subPageName == "TimeSet";
 		}
 		if (tiButton3 != null)
 		{
-			tiButton3.IsSelectesd = text == "ZhunXingSet";
+			tiButton3.IsSelectesd = subPageName == "ZhunXingSet";
 		}
 		if (tiButton4 != null)
 		{
-			tiButton4.IsSelectesd = text == "JuJiSet";
+			tiButton4.IsSelectesd = subPageName == "JuJiSet";
 		}
 		if (tiButton5 != null)
 		{
-			tiButton5.IsSelectesd = text == "FenWeiDengSet";
+			tiButton5.IsSelectesd = subPageName == "FenWeiDengSet";
 		}
 	}
 
@@ -238,7 +238,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 		{
 			control.CreateControl();
 		}
-		for (int num = 0; num < 20 && !control.IsDisposed && !control.IsHandleCreated; num++)
+		for (int attempt = 0; attempt < 20 && !control.IsDisposed && !control.IsHandleCreated; attempt++)
 		{
 			await Task.Delay(25);
 		}
@@ -247,75 +247,67 @@ public partial class GARTETROMain : Form, IMessageFilter
 	private void RefreshMonitorStatus()
 	{
 		_isInitializing = true;
-		bool flag = CheckAndDisable(1, reComboBox2);
-		bool flag2 = CheckAndDisable(28, reComboBox3);
-		bool flag3 = CheckAndDisable(33, reComboBox4);
-		bool flag4 = CheckAndDisable(29, reComboBox5);
-		bool flag5 = CheckAndDisable(20, reComboBox9, gradientSlider6, gradientSlider7, gradientSlider8);
+		bool blueLightSupported = CheckAndDisable(1, reComboBox2);
+		bool odSupported = CheckAndDisable(28, reComboBox3);
+		bool hdrSupported = CheckAndDisable(33, reComboBox4);
+		bool dicSupported = CheckAndDisable(29, reComboBox5);
+		bool colorTempSupported = CheckAndDisable(20, reComboBox9, gradientSlider6, gradientSlider7, gradientSlider8);
 		int brightness = GartetroSdk.GetVcpValue(monitorId, 16);
 		int contrast = GartetroSdk.GetVcpValue(monitorId, 18);
-		int cuanrou = GartetroSdk.GetVcpValue(monitorId, 135);
-		int val = GartetroSdk.GetVcpValue(monitorId, 35);
-		int val2 = GartetroSdk.GetVcpValue(monitorId, 152);
-		LogHelper.Info("val98获取的值是" + val2);
-		int volumeLevel = GartetroSdk.GetVcpValue(monitorId, 132);
-		int? volume;
-		if (!flag)
+		int clarity = GartetroSdk.GetVcpValue(monitorId, 135);
+		int gamma = GartetroSdk.GetVcpValue(monitorId, 35);
+		int darkBoost = GartetroSdk.GetVcpValue(monitorId, 152);
+		LogHelper.Info("val98获取的值是" + darkBoost);
+		int saturation = GartetroSdk.GetVcpValue(monitorId, 132);
+		int? blueLight;
+		if (!blueLightSupported)
 		{
-			int? num = null;
-			volume = num;
+			blueLight = null;
 		}
 		else
 		{
-			volume = GartetroSdk.GetVcpValue(monitorId, 1);
+			blueLight = GartetroSdk.GetVcpValue(monitorId, 1);
 		}
-		int? val3 = volume;
-		int? volume2;
-		if (!flag2)
+		int? odTime;
+		if (!odSupported)
 		{
-			int? num2 = null;
-			volume2 = num2;
+			odTime = null;
 		}
 		else
 		{
-			volume2 = GartetroSdk.GetVcpValue(monitorId, 28);
+			odTime = GartetroSdk.GetVcpValue(monitorId, 28);
 		}
-		int? val4 = volume2;
-		int? volume3;
-		if (!flag3)
+		int? hdr;
+		if (!hdrSupported)
 		{
-			int? num3 = null;
-			volume3 = num3;
+			hdr = null;
 		}
 		else
 		{
-			volume3 = GartetroSdk.GetVcpValue(monitorId, 33);
+			hdr = GartetroSdk.GetVcpValue(monitorId, 33);
 		}
-		int? val5 = volume3;
-		int? volume4;
-		if (!flag4)
+		int? dic;
+		if (!dicSupported)
 		{
-			int? num4 = null;
-			volume4 = num4;
+			dic = null;
 		}
 		else
 		{
-			volume4 = GartetroSdk.GetVcpValue(monitorId, 29);
+			dic = GartetroSdk.GetVcpValue(monitorId, 29);
 		}
-		int? val6 = volume4;
-		if (flag5)
+		if (colorTempSupported)
 		{
 			GartetroSdk.GetVcpValue(monitorId, 20);
 		}
-		if (flag5)
+		if (colorTempSupported)
 		{
 			GartetroSdk.GetVcpValue(monitorId, 22);
 		}
-		if (flag5)
+		if (colorTempSupported)
 		{
 			GartetroSdk.GetVcpValue(monitorId, 24);
 		}
-		if (flag5)
+		if (colorTempSupported)
 		{
 			GartetroSdk.GetVcpValue(monitorId, 26);
 		}
@@ -325,28 +317,28 @@ public partial class GARTETROMain : Form, IMessageFilter
 			label8.Text = brightness.ToString();
 			gradientSlider2.Value = contrast;
 			label11.Text = contrast.ToString();
-			gradientSlider3.Value = cuanrou;
-			label13.Text = cuanrou.ToString();
-			int num10 = Tools.ConvertDarkBoost(val2);
-			gradientSlider4.Value = num10;
-			label21.Text = num10.ToString();
-			gradientSlider5.Value = volumeLevel;
-			label19.Text = volumeLevel.ToString();
-			if (val3.HasValue)
+			gradientSlider3.Value = clarity;
+			label13.Text = clarity.ToString();
+			int darkBoostLevel = Tools.ConvertDarkBoost(darkBoost);
+			gradientSlider4.Value = darkBoostLevel;
+			label21.Text = darkBoostLevel.ToString();
+			gradientSlider5.Value = saturation;
+			label19.Text = saturation.ToString();
+			if (blueLight.HasValue)
 			{
-				reComboBox2.SelectedText = (((val3 == 0) ? true : false) ? UnifiedMappingHelper.GetKey("BlueLightModel", 1) : UnifiedMappingHelper.GetKey("BlueLightModel", val3.Value));
+				reComboBox2.SelectedText = ((blueLight == 0) ? UnifiedMappingHelper.GetKey("BlueLightModel", 1) : UnifiedMappingHelper.GetKey("BlueLightModel", blueLight.Value));
 			}
-			if (val4.HasValue && val4 != 5)
+			if (odTime.HasValue && odTime != 5)
 			{
-				reComboBox3.SelectedText = (((val4 == 0) ? true : false) ? "关闭" : UnifiedMappingHelper.GetKey("ODTimeModel", val4.Value));
+				reComboBox3.SelectedText = ((odTime == 0) ? "关闭" : UnifiedMappingHelper.GetKey("ODTimeModel", odTime.Value));
 			}
-			if (val5.HasValue)
+			if (hdr.HasValue)
 			{
-				reComboBox4.SelectedText = (((val5 == 0) ? true : false) ? UnifiedMappingHelper.GetKey("HDRModel", 4) : UnifiedMappingHelper.GetKey("HDRModel", val5.Value));
+				reComboBox4.SelectedText = ((hdr == 0) ? UnifiedMappingHelper.GetKey("HDRModel", 4) : UnifiedMappingHelper.GetKey("HDRModel", hdr.Value));
 			}
-			if (val6.HasValue)
+			if (dic.HasValue)
 			{
-				reComboBox5.SelectedText = (((val6 == 0 || val6 == 2809) ? true : false) ? UnifiedMappingHelper.GetKey("DICModel", 2) : UnifiedMappingHelper.GetKey("DICModel", val6.Value));
+				reComboBox5.SelectedText = ((dic == 0 || dic == 2809) ? UnifiedMappingHelper.GetKey("DICModel", 2) : UnifiedMappingHelper.GetKey("DICModel", dic.Value));
 			}
 			_isInitializing = false;
 		});
@@ -354,17 +346,16 @@ public partial class GARTETROMain : Form, IMessageFilter
 
 	private bool CheckAndDisable(int code, params Control[] controls)
 	{
-		bool flag = VCPUtil.IsSettingSupported(code);
-		if (!flag)
+		bool supported = VCPUtil.IsSettingSupported(code);
+		if (!supported)
 		{
-			Control[] array = controls;
-			foreach (Control c in array)
+			foreach (Control c in controls)
 			{
 				zhihui(c);
 				Tools.SetControlToDisabledStyle(c);
 			}
 		}
-		return flag;
+		return supported;
 	}
 
 	private void zhihui(Control c)
@@ -534,13 +525,13 @@ public partial class GARTETROMain : Form, IMessageFilter
 					{
 						Brightness = GartetroSdk.GetVcpValue(monitorId, 16),
 						Contrast = GartetroSdk.GetVcpValue(monitorId, 18),
-						Cuanrou = GartetroSdk.GetVcpValue(monitorId, 135),
+						Clarity = GartetroSdk.GetVcpValue(monitorId, 135),
 						Vcp35 = GartetroSdk.GetVcpValue(monitorId, 35),
 						DarkBoost = GartetroSdk.GetVcpValue(monitorId, 152),
 						OdTime = GartetroSdk.GetVcpValue(monitorId, 28),
 						Hdr = GartetroSdk.GetVcpValue(monitorId, 33),
 						Dic = GartetroSdk.GetVcpValue(monitorId, 29),
-						Volume = GartetroSdk.GetVcpValue(monitorId, 132),
+						Saturation = GartetroSdk.GetVcpValue(monitorId, 132),
 						BlueLight = GartetroSdk.GetVcpValue(monitorId, 1),
 						Vcp20 = GartetroSdk.GetVcpValue(monitorId, 20),
 						Vcp22 = GartetroSdk.GetVcpValue(monitorId, 22),
@@ -567,13 +558,13 @@ public partial class GARTETROMain : Form, IMessageFilter
 				label8.Text = values.Brightness.ToString();
 				gradientSlider2.Value = values.Contrast;
 				label11.Text = values.Contrast.ToString();
-				gradientSlider3.Value = values.Cuanrou;
-				label13.Text = values.Cuanrou.ToString();
-				int num = Tools.ConvertDarkBoost(values.DarkBoost);
-				gradientSlider4.Value = num;
-				label21.Text = num.ToString();
-				gradientSlider5.Value = values.Volume;
-				label19.Text = values.Volume.ToString();
+				gradientSlider3.Value = values.Clarity;
+				label13.Text = values.Clarity.ToString();
+				int darkBoostLevel = Tools.ConvertDarkBoost(values.DarkBoost);
+				gradientSlider4.Value = darkBoostLevel;
+				label21.Text = darkBoostLevel.ToString();
+				gradientSlider5.Value = values.Saturation;
+				label19.Text = values.Saturation.ToString();
 				reComboBox2.SelectedText = ((values.BlueLight == 0) ? UnifiedMappingHelper.GetKey("BlueLightModel", 1) : UnifiedMappingHelper.GetKey("BlueLightModel", values.BlueLight));
 				if (values.OdTime != 5)
 				{
