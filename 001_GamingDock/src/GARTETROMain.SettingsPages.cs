@@ -68,7 +68,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 					Controls.Add(_qiTaSetHead);
 				}
 				_qiTaSetHead.Visible = true;
-				bool flag = false;
+				bool qiTaSetCreated = false;
 				if (_qiTaSet == null || _qiTaSet.IsDisposed)
 				{
 					_qiTaSet = new QiTaSet
@@ -77,7 +77,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 						Location = new System.Drawing.Point(270, 198)
 					};
 					Controls.Add(_qiTaSet);
-					flag = true;
+					qiTaSetCreated = true;
 				}
 				else if (_qiTaSet.Parent == null)
 				{
@@ -88,7 +88,7 @@ public partial class GARTETROMain : Form, IMessageFilter
 					item.Visible = false;
 				}
 				_qiTaSet.Visible = true;
-				Task task = ((!flag) ? _qiTaSet.RefreshFromDeviceAsync() : _qiTaSet.InitialLoadTask);
+				Task task = ((!qiTaSetCreated) ? _qiTaSet.RefreshFromDeviceAsync() : _qiTaSet.InitialLoadTask);
 				_pendingPageLoadTask = task;
 				RefreshQiTaSetAspectRatioOneToOneWhenReadyAsync(task, label5.Text);
 			}
@@ -345,9 +345,9 @@ public partial class GARTETROMain : Form, IMessageFilter
 				SaveColorTempValues(changeResult.CacheColorTemp, changeResult.ValidRgbValues.Item1, changeResult.ValidRgbValues.Item2, changeResult.ValidRgbValues.Item3);
 			}
 		}
-		catch (Exception value)
+		catch (Exception ex)
 		{
-			LogHelper.Error("[色温] 切换色温失败：" + value);
+			LogHelper.Error("[色温] 切换色温失败：" + ex);
 		}
 		finally
 		{
@@ -368,12 +368,12 @@ public partial class GARTETROMain : Form, IMessageFilter
 				};
 			}
 			int colorTemp = Tools.UnifiedMappingHelper.GetValue("ColorModel", modelName);
-			(int, int, int)? num = LoadColorTempValues(colorTemp);
-			if (num.HasValue)
+			(int, int, int)? savedRgb = LoadColorTempValues(colorTemp);
+			if (savedRgb.HasValue)
 			{
 				return new ColorTempChangeResult
 				{
-					RgbValues = num.Value
+					RgbValues = savedRgb.Value
 				};
 			}
 			(int, int, int) rgbValues = TryReadColorRgbFromDevice(out (int, int, int) validRgbValues) ? validRgbValues : ReadColorRgbFromDevice(fallbackRed, fallbackGreen, fallbackBlue);
@@ -497,12 +497,12 @@ public partial class GARTETROMain : Form, IMessageFilter
 		{
 			return;
 		}
-		bool flag = VCPUtil.IsSettingSupported(78);
-		bool flag2 = VCPUtil.IsSettingSupported(79);
-		bool flag3 = VCPUtil.IsSettingSupported(61);
-		bool flag4 = VCPUtil.IsSettingSupported(62);
-		bool flag5 = VCPUtil.IsSettingSupported(63);
-		if (!flag && !flag2 && !flag3 && !flag4 && !flag5)
+		bool pixelShiftSupported = VCPUtil.IsSettingSupported(78);
+		bool screenSaverSupported = VCPUtil.IsSettingSupported(79);
+		bool taskbarDetectSupported = VCPUtil.IsSettingSupported(61);
+		bool borderDetectSupported = VCPUtil.IsSettingSupported(62);
+		bool pixelCleanupSupported = VCPUtil.IsSettingSupported(63);
+		if (!pixelShiftSupported && !screenSaverSupported && !taskbarDetectSupported && !borderDetectSupported && !pixelCleanupSupported)
 		{
 			UiDialogHelper.ShowMessage(this, "当前显示器不支持OLED设置。", "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			return;
@@ -712,9 +712,9 @@ public partial class GARTETROMain : Form, IMessageFilter
 			await WaitForTrayRestoreRenderAsync();
 			await RefreshCurrentPageAfterTrayRestoreAsync();
 		}
-		catch (Exception value)
+		catch (Exception ex)
 		{
-			LogHelper.Error("[托盘恢复] 等待窗口渲染后刷新失败：" + value);
+			LogHelper.Error("[托盘恢复] 等待窗口渲染后刷新失败：" + ex);
 		}
 	}
 
@@ -738,9 +738,9 @@ public partial class GARTETROMain : Form, IMessageFilter
 			{
 				await pendingPageLoadTask;
 			}
-			catch (Exception value)
+			catch (Exception ex)
 			{
-				LogHelper.Error("[托盘恢复] 等待当前页面加载失败：" + value);
+				LogHelper.Error("[托盘恢复] 等待当前页面加载失败：" + ex);
 			}
 		}
 	}
