@@ -549,8 +549,7 @@ namespace MilaZa
             UpdateControlEnabled(reComboBox5);
             if (readDIC != -1)
             {
-                var text = UnifiedMappingHelper.GetKey("DICModel", readDIC);
-                reComboBox5.SelectedText = text;
+                reComboBox5.SelectedText = UnifiedMappingHelper.GetKey("DICModel", readDIC);
             }
 
             if (!VCPUtil.IsSettingSupported(1))
@@ -564,12 +563,12 @@ namespace MilaZa
             UpdateControlEnabled(reComboBox2);
 
             int lowblue = status.LowBlue == 0 ? 1 : status.LowBlue;
-            var text2 = UnifiedMappingHelper.GetKey("BlueLightModel", lowblue);
-            if (string.IsNullOrEmpty(text2))
+            var blueLightText = UnifiedMappingHelper.GetKey("BlueLightModel", lowblue);
+            if (string.IsNullOrEmpty(blueLightText))
             {
-                text2 = UnifiedMappingHelper.GetKey("BlueLightModel", 1);
+                blueLightText = UnifiedMappingHelper.GetKey("BlueLightModel", 1);
             }
-            reComboBox2.SelectedText = text2;
+            reComboBox2.SelectedText = blueLightText;
             if (!VCPUtil.IsSettingSupported(0x14))
             {
                 _businessDisabled.Add(reComboBox9);
@@ -580,9 +579,9 @@ namespace MilaZa
             }
             UpdateControlEnabled(reComboBox9);
             // ---------- 色温 ----------
-            var cold = UnifiedMappingHelper.GetKey("ColorModel", status.ColorTemp);
-            reComboBox9.SelectedText = cold;
-            bool custom = cold == "自定义";
+            var colorTempName = UnifiedMappingHelper.GetKey("ColorModel", status.ColorTemp);
+            reComboBox9.SelectedText = colorTempName;
+            bool custom = colorTempName == "自定义";
             gradientSlider6.Enabled = custom;
             gradientSlider6.IsHui = !custom;
 
@@ -760,7 +759,7 @@ namespace MilaZa
             int timeoutMs = 2000)
         {
             // 1) 执行动作
-            bool result = GartetroSdk.SetVcpValue(monitorId, actionVcp, (byte)actionValue);
+            bool result = GartetroSdk.SetVcpValue(monitorId, actionVcp, actionValue);
             GartetroSdk.ResultMessage(result);
             if (!result)
                 return null;
