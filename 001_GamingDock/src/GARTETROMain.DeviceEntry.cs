@@ -79,8 +79,8 @@ namespace MilaZa
             }
 
             // 再读取能力
-            var monitor11Ability = GetOrLoadMonitorAbility(monitorId);
-            ApplyMonitorAbility(monitor11Ability);
+            var ability = GetOrLoadMonitorAbility(monitorId);
+            ApplyMonitorAbility(ability);
             LogHelper.Info($"第一次记录能力{JsonConvert.SerializeObject(monitorAbility)}");
             InitColorTempUI(monitorId, monitorAbility);
 
@@ -384,14 +384,14 @@ namespace MilaZa
                 Tools.SetControlToDisabledStyle(reComboBox4);
             }
 
-            var liangDuTiaoJie = VCPUtil.IsSettingSupported(0x1D);
-            if (!liangDuTiaoJie)
+            var dicSupported = VCPUtil.IsSettingSupported(0x1D);
+            if (!dicSupported)
             {
                 Tools.SetControlToDisabledStyle(reComboBox5);
             }
 
-            var duiBiDuTiaoJie = VCPUtil.IsSettingSupported(0x14);
-            if (!duiBiDuTiaoJie)
+            var colorTempSupported = VCPUtil.IsSettingSupported(0x14);
+            if (!colorTempSupported)
             {
                 Tools.SetControlToDisabledStyle(reComboBox9);
                 Tools.SetControlToDisabledStyle(gradientSlider6);
@@ -470,7 +470,7 @@ namespace MilaZa
             }
 
             // 显示器按钮
-            var KeyboardButton1 = new GlowingParallelogram
+            var MonitorButton = new GlowingParallelogram
             {
                 Size = new Size(300, 350),
                 DisplayText = "显示器",
@@ -493,7 +493,7 @@ namespace MilaZa
                 Location = new Point(303, 280)
             };
 
-            KeyboardButton1.Click += (s, e) =>
+            MonitorButton.Click += (s, e) =>
             {
                 devicetype = "显示器";
                 currentText = "情景模式";
@@ -532,7 +532,7 @@ namespace MilaZa
             };
 
             // 鼠标按钮
-            var Mousebutton2 = new GlowingParallelogram
+            var MouseButton = new GlowingParallelogram
             {
                 Size = new Size(300, 360),
                 DisplayText = "鼠标",
@@ -555,14 +555,14 @@ namespace MilaZa
                 Location = new Point(595, 280)
             };
 
-            Mousebutton2.Click += (s, e) =>
+            MouseButton.Click += (s, e) =>
             {
                 MessageBox.Show("鼠标功能正在开发中，敬请期待！");
                 return;
             };
 
             // 耳机按钮
-            var Earphonebutton3 = new GlowingParallelogram
+            var EarphoneButton = new GlowingParallelogram
             {
                 Size = new Size(300, 365),
                 DisplayText = "耳机",
@@ -585,14 +585,14 @@ namespace MilaZa
                 Location = new Point(740, 280)
             };
 
-            Earphonebutton3.Click += (s, e) =>
+            EarphoneButton.Click += (s, e) =>
             {
                 MessageBox.Show("耳机功能正在开发中，敬请期待！");
                 return;
             };
 
             // 手柄按钮
-            var Controllertn1 = new GlowingParallelogram
+            var ControllerButton = new GlowingParallelogram
             {
                 Size = new Size(300, 370),
                 DisplayText = "手柄",
@@ -615,18 +615,18 @@ namespace MilaZa
                 Location = new Point(890, 280)
             };
 
-            Controllertn1.Click += (s, e) =>
+            ControllerButton.Click += (s, e) =>
             {
                 MessageBox.Show("手柄功能正在开发中，敬请期待！");
                 return;
             };
 
             // 统一添加到容器
-            panel.Controls.Add(Controllertn1);
-            panel.Controls.Add(Earphonebutton3);
-            panel.Controls.Add(Mousebutton2);
+            panel.Controls.Add(ControllerButton);
+            panel.Controls.Add(EarphoneButton);
+            panel.Controls.Add(MouseButton);
             panel.Controls.Add(KeyboardButton);
-            panel.Controls.Add(KeyboardButton1);
+            panel.Controls.Add(MonitorButton);
             
             Controls.Add(panel);
             panel.ResumeLayout(false);
