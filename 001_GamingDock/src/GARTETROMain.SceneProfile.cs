@@ -476,8 +476,8 @@ namespace MilaZa
             //饱和度
             SceneInfo.Saturation = GartetroSdk.GetVcpValue(monitorId, 0x84);
             //gamma
-            int gameValue = GartetroSdk.GetVcpValue(monitorId, 0x23);
-            if (gammaMap.TryGetValue(gameValue, out string gammaMode))
+            int gammaValue = GartetroSdk.GetVcpValue(monitorId, 0x23);
+            if (gammaMap.TryGetValue(gammaValue, out string gammaMode))
             {
                 SceneInfo.Gamma = gammaMode;
             }
@@ -670,12 +670,12 @@ namespace MilaZa
                 InitColorTempUI(monitorId, monitorAbility);
 
 
-                var ColorMode = Tools.GetSceneModes();
+                var sceneModes = Tools.GetSceneModes();
 
 
-                for (int i = 0; i < ColorMode.Count; i++)
+                for (int i = 0; i < sceneModes.Count; i++)
                 {
-                    AppState.SceneModes.Add(new QingJingModel() { Id = i + 1, name = ColorMode.ElementAt(i).Value, zhiling = System.Convert.ToByte(ColorMode.ElementAt(i).Key) });
+                    AppState.SceneModes.Add(new QingJingModel() { Id = i + 1, name = sceneModes.ElementAt(i).Value, zhiling = System.Convert.ToByte(sceneModes.ElementAt(i).Key) });
                 }
                 _lastValidIndex = index;
                 _lastMonitorId = monitor.id;
