@@ -182,7 +182,7 @@ namespace MilaZa
         /// </summary>
         /// <param name="profile">要应用的场景配置</param>
         /// <param name="token">取消令牌，用于支持任务取消</param>
-        private void ApplyInternalBack(SceneProfile profile, CancellationToken token)
+        private void ApplyInternalIfChanged(SceneProfile profile, CancellationToken token)
         {
             // 注意顺序：先影响全局亮度/色彩的放前面
 
@@ -272,7 +272,7 @@ namespace MilaZa
         /// </summary>
         /// <param name="profile">场景配置</param>
         /// <param name="token">取消令牌</param>
-        private void WriteColorBack(SceneProfile profile, CancellationToken token)
+        private void WriteColorIfChanged(SceneProfile profile, CancellationToken token)
         {
             int tempValue = MilaZa.Core.Tools.UnifiedMappingHelper.GetValue("ColorModel", profile.ColorModel);
             WriteIfChanged(0x14, tempValue, token);
