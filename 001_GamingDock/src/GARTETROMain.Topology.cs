@@ -435,11 +435,10 @@ namespace MilaZa
                 tiButton4.SendToBack();
                 tiButton5.SendToBack();
 
-                int val = GartetroSdk.GetVcpValue(monitorId, 0x26);
-                if (val != -1)
+                int displayModel = GartetroSdk.GetVcpValue(monitorId, 0x26);
+                if (displayModel != -1)
                 {
-                    string s = Tools.UnifiedMappingHelper.GetKey("DisplayModel", val);
-                    label1.Text = s;
+                    label1.Text = Tools.UnifiedMappingHelper.GetKey("DisplayModel", displayModel);
                 }
 
                 label3.Text = GetDisplayRefreshRate(monitors[_lastValidIndex]);
