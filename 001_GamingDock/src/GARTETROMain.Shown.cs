@@ -132,7 +132,7 @@ namespace MilaZa
             {7, "2.6"}
         };
 
-                var rgammaobj = new Dictionary<string, ReRadioButton>
+                var gammaRadioButtons = new Dictionary<string, ReRadioButton>
         {
             {"1.0", reRadioButton6},
             {"1.8", reRadioButton1},
@@ -142,7 +142,7 @@ namespace MilaZa
             {"2.6", reRadioButton5}
         };
 
-                foreach (var item in rgammaobj.Values)
+                foreach (var item in gammaRadioButtons.Values)
                 {
                     if (item != null)
                         item.IsChecked = false;
@@ -150,11 +150,11 @@ namespace MilaZa
 
                 if (
                     gamma.TryGetValue(values.Gamma, out string gammaKey) &&
-                    rgammaobj.ContainsKey(gammaKey) &&
-                    rgammaobj[gammaKey] != null
+                    gammaRadioButtons.ContainsKey(gammaKey) &&
+                    gammaRadioButtons[gammaKey] != null
                 )
                 {
-                    rgammaobj[gammaKey].IsChecked = true;
+                    gammaRadioButtons[gammaKey].IsChecked = true;
                 }
 
                 // 暗部增强
