@@ -73,7 +73,7 @@ namespace MilaZa
                         {
                             SetModeLight(modelIndex);
                         });
-                        prevMode = modeName;   // ⭐ 这里才是正确的切换点
+                        prevMode = modeName;   // 在此记录切换点
                         getmoshi(modeName, true);
                         qingjingzidingyi(true);
                         var config = MilaZa.Core.Tools.ToMonitorStatus(scene);
@@ -182,7 +182,7 @@ namespace MilaZa
         /// </summary>
         /// <param name="profile">要应用的场景配置</param>
         /// <param name="token">取消令牌，用于支持任务取消</param>
-        private void ApplyInternalBack(SceneProfile profile, CancellationToken token)
+        private void ApplyInternalIfChanged(SceneProfile profile, CancellationToken token)
         {
             // 注意顺序：先影响全局亮度/色彩的放前面
 
@@ -272,7 +272,7 @@ namespace MilaZa
         /// </summary>
         /// <param name="profile">场景配置</param>
         /// <param name="token">取消令牌</param>
-        private void WriteColorBack(SceneProfile profile, CancellationToken token)
+        private void WriteColorIfChanged(SceneProfile profile, CancellationToken token)
         {
             int tempValue = MilaZa.Core.Tools.UnifiedMappingHelper.GetValue("ColorModel", profile.ColorModel);
             WriteIfChanged(0x14, tempValue, token);
@@ -476,8 +476,8 @@ namespace MilaZa
             //饱和度
             SceneInfo.Saturation = GartetroSdk.GetVcpValue(monitorId, 0x84);
             //gamma
-            int gameValue = GartetroSdk.GetVcpValue(monitorId, 0x23);
-            if (gammaMap.TryGetValue(gameValue, out string gammaMode))
+            int gammaValue = GartetroSdk.GetVcpValue(monitorId, 0x23);
+            if (gammaMap.TryGetValue(gammaValue, out string gammaMode))
             {
                 SceneInfo.Gamma = gammaMode;
             }
@@ -609,7 +609,7 @@ namespace MilaZa
         {
             BeginWindowDrag(e);
         }
-        // 添加一个空的 Tick 事件处理程序以避免编译错误
+        // timer1 的 Tick 事件（设计器已绑定），无需处理
         private void timer1_Tick(object sender, EventArgs e)
         {
 
@@ -670,12 +670,12 @@ namespace MilaZa
                 InitColorTempUI(monitorId, monitorAbility);
 
 
-                var ColorMode = Tools.GetSceneModes();
+                var sceneModes = Tools.GetSceneModes();
 
 
-                for (int i = 0; i < ColorMode.Count; i++)
+                for (int i = 0; i < sceneModes.Count; i++)
                 {
-                    AppState.SceneModes.Add(new QingJingModel() { Id = i + 1, name = ColorMode.ElementAt(i).Value, zhiling = System.Convert.ToByte(ColorMode.ElementAt(i).Key) });
+                    AppState.SceneModes.Add(new QingJingModel() { Id = i + 1, name = sceneModes.ElementAt(i).Value, zhiling = System.Convert.ToByte(sceneModes.ElementAt(i).Key) });
                 }
                 _lastValidIndex = index;
                 _lastMonitorId = monitor.id;

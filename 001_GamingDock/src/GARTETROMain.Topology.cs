@@ -337,7 +337,7 @@ namespace MilaZa
             int currentCount = SystemInformation.MonitorCount;
             lastScreenCount = currentCount;
 
-            // ---- 原逻辑（异常重连 → 手动切换界面）----
+            // ---- 异常重连 → 手动切换界面 ----
             try
             {
                 LogHelper.Info("切换前id" + monitorId);
@@ -391,7 +391,7 @@ namespace MilaZa
                     return;
                 }
 
-                // 【自动切换补充】记录当前选择的显示器信息
+                // 记录当前选择的显示器信息
                 LogHelper.Info($"[切换显示器] 当前选择的显示器ID: {monitor.id}, SN: {monitor.sn}, 名称: {monitor.name}");
 
                 monitorId = monitor.id;
@@ -435,11 +435,10 @@ namespace MilaZa
                 tiButton4.SendToBack();
                 tiButton5.SendToBack();
 
-                int val = GartetroSdk.GetVcpValue(monitorId, 0x26);
-                if (val != -1)
+                int displayModel = GartetroSdk.GetVcpValue(monitorId, 0x26);
+                if (displayModel != -1)
                 {
-                    string s = Tools.UnifiedMappingHelper.GetKey("DisplayModel", val);
-                    label1.Text = s;
+                    label1.Text = Tools.UnifiedMappingHelper.GetKey("DisplayModel", displayModel);
                 }
 
                 label3.Text = GetDisplayRefreshRate(monitors[_lastValidIndex]);
